@@ -36,10 +36,10 @@ namespace com.ZensaRo.MailCheckIt
 
             // The whole link text is one link whose LinkData is the product URL;
             // linkLabel_LinkClicked opens exactly that value.
-            linkLabel.Links.Add(0, linkLabel.Text.Length, MainForm.MainOwnerForm.APPLICATION_URL);
+            linkLabel.Links.Add(0, linkLabel.Text.Length, MainForm.APPLICATION_URL);
             nameLabel.Text = Application.ProductName;
             // H_L true shows the 製品版 edition suffix, anything else 試用版.
-            versionLabel.Text = "Version " + Application.ProductVersion + (MainForm.MainOwnerForm.H_L == true ? " 製品版" : " 試用版");
+            versionLabel.Text = "Version " + Application.ProductVersion + (MainForm.H_L == true ? " 製品版" : " 試用版");
         }
 
         /// <summary>

@@ -51,7 +51,7 @@ namespace com.ZensaRo.MailCheckIt
 		private readonly int L_C = 7;
 		private int L_D = -1;
 
-		internal readonly bool H_L = false;
+		internal static readonly bool H_L = false;
 
 		private System.Windows.Forms.MenuItem logMenuItem;
 		private System.Windows.Forms.MenuItem menuItem3;
@@ -59,7 +59,7 @@ namespace com.ZensaRo.MailCheckIt
 
 		internal static MainForm MainOwnerForm = null;
 
-		internal readonly string APPLICATION_URL = "http://www.vendor.example/japan/products/mailcheckit/index.html";
+		internal static readonly string APPLICATION_URL = "http://www.vendor.example/japan/products/mailcheckit/index.html";
 
 		internal MainForm()
 		{
@@ -460,6 +460,9 @@ namespace com.ZensaRo.MailCheckIt
 		private void exitMenuItem_Click(object sender, System.EventArgs e)
 		{
 			checkTimer.Stop();
+			// Hidden before Dispose: under Mono a NotifyIcon still marked visible is hidden again by
+			// its finalizer at exit, which blocks on the X connection and keeps the process alive.
+			notifyIcon.Visible = false;
 			this.Dispose();
 		}
 		#endregion

@@ -1,0 +1,5 @@
+using System.Reflection;
+
+[assembly: AssemblyTitle("LogViewer")]
+[assembly: AssemblyProduct("LogViewer")]
+[assembly: AssemblyVersion("1.0.0.0")]

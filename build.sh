@@ -1,0 +1,9 @@
+#!/bin/sh
+# Builds MailCheckIt.exe and LogViewer.exe into bin/, then runs the tests under a Shift_JIS
+# locale on the X display in DISPLAY (or on one of xvfb-run's when none is set).
+set -e
+cd "$(dirname "$0")"
+xbuild /nologo /verbosity:minimal tests/MailCheckIt.Tests.csproj
+export LANG=ja_JP.SJIS LC_ALL=ja_JP.SJIS MONO_IOMAP=all
+if [ -z "$DISPLAY" ]; then run="xvfb-run -a"; else run=""; fi
+$run mono tests/bin/nunit-console.exe -nologo -labels tests/bin/MailCheckIt.Tests.dll

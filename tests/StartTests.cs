@@ -1,0 +1,97 @@
+using System;
+using System.Collections;
+using System.Globalization;
+using System.Resources;
+using System.Windows.Forms;
+using NUnit.Framework;
+
+namespace com.ZensaRo.MailCheckIt.Tests
+{
+	[TestFixture]
+	public class StartTests
+	{
+		[SetUp]
+		public void SetUp() { TestEnv.Fresh(); }
+
+		static string ReadTrialRecord()
+		{
+			ResourceReader r = new ResourceReader(TestEnv.Dir + "MailCheckIt.resources");
+			try {
+				IDictionaryEnumerator e = r.GetEnumerator();
+				while (e.MoveNext()) if ((string)e.Key == "l") return (string)e.Value;
+				return null;
+			} finally { r.Close(); }
+		}
+
+		static void WriteTrialRecord(DateTime first)
+		{
+			ResourceWriter w = new ResourceWriter(TestEnv.Dir + "MailCheckIt.resources");
+			w.AddResource("l", (int.Parse(first.ToString("yyyyMMdd")) * 24).ToString());
+			w.Close();
+		}
+
+		[Test]
+		public void FreshInstallStartsAndRecordsTodayAtExit()
+		{
+			Assert.AreEqual("-1", ReadTrialRecord());
+			MainForm form = new MainForm();
+			string boxes = TestEnv.AnswerBoxes(DialogResult.OK, delegate { form.Show(); });
+			Assert.AreEqual("", boxes);
+			Assert.IsFalse(form.IsDisposed);
+			Assert.AreEqual("メールチェック未実行", ((NotifyIcon)TestEnv.Get(form, "notifyIcon")).Text);
+			TestEnv.Click(form, "exitMenuItem");
+			Assert.IsTrue(form.IsDisposed);
+			Assert.AreEqual((int.Parse(DateTime.Today.ToString("yyyyMMdd")) * 24).ToString(), ReadTrialRecord());
+		}
+
+		[Test]
+		public void TrialStillRunsOnTheSeventhDayAndRefusesTheEighth()
+		{
+			WriteTrialRecord(DateTime.Today.AddDays(-7));
+			MainForm form = new MainForm();
+			Assert.AreEqual("", TestEnv.AnswerBoxes(DialogResult.OK, delegate { form.Show(); }));
+			TestEnv.Click(form, "exitMenuItem");
+
+			WriteTrialRecord(DateTime.Today.AddDays(-8));
+			form = new MainForm();
+			string boxes = TestEnv.AnswerBoxes(DialogResult.OK, delegate { try { form.Show(); } catch (ObjectDisposedException) {} });
+			StringAssert.Contains("起動制限日数を超えました", boxes);
+			Assert.IsTrue(form.IsDisposed);
+			Assert.AreEqual((int.Parse(DateTime.Today.AddDays(-8).ToString("yyyyMMdd")) * 24).ToString(), ReadTrialRecord());
+		}
+
+		[Test]
+		public void MissingTrialRecordRefusesTheStart()
+		{
+			ResourceWriter w = new ResourceWriter(TestEnv.Dir + "MailCheckIt.resources");
+			w.AddResource("width", "400");
+			w.Close();
+			MainForm form = new MainForm();
+			// The refused form stays alive; its designer-enabled check timer is kept from firing
+			// into the null settings while the box is open.
+			((Timer)TestEnv.Get(form, "checkTimer")).Stop();
+			StringAssert.Contains("起動制限日数を超えました", TestEnv.AnswerBoxes(DialogResult.OK, delegate { form.Show(); }));
+			Assert.IsNull(TestEnv.Get(form, "settingList"));
+			TestEnv.Click(form, "exitMenuItem");
+		}
+
+		[Test]
+		public void ViewerAboutBoxOpens()
+		{
+			LogViewer.MainForm viewer = new LogViewer.MainForm();
+			viewer.Show();
+			Form about = null;
+			Timer t = new Timer();
+			t.Interval = 50;
+			t.Tick += delegate {
+				foreach (Form f in Application.OpenForms) if (f is AboutDialog) { about = f; f.Close(); break; }
+			};
+			t.Start();
+			TestEnv.Click(viewer, "aboutMenuItem");
+			t.Stop();
+			Assert.IsNotNull(about);
+			StringAssert.Contains("試用版", ((Label)TestEnv.Get(about, "versionLabel")).Text);
+			viewer.Close();
+		}
+	}
+}
