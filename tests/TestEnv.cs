@@ -6,7 +6,7 @@ using System.Windows.Forms;
 namespace com.ZensaRo.MailCheckIt.Tests
 {
 	/// <summary>The programs' folder (Application.StartupPath = tests/bin) and helpers to drive their forms.</summary>
-	internal static class TestEnv
+	internal static partial class TestEnv
 	{
 		internal static readonly string Dir = Application.StartupPath + Path.DirectorySeparatorChar;
 
