@@ -6,4 +6,4 @@ cd "$(dirname "$0")"
 xbuild /nologo /verbosity:minimal tests/MailCheckIt.Tests.csproj
 export LANG=ja_JP.SJIS LC_ALL=ja_JP.SJIS MONO_IOMAP=all
 if [ -z "$DISPLAY" ]; then run="xvfb-run -a"; else run=""; fi
-$run mono tests/bin/nunit-console.exe -nologo -labels tests/bin/MailCheckIt.Tests.dll
+$run mono tests/bin/nunit-console.exe -nologo -noresult -labels tests/bin/MailCheckIt.Tests.dll
