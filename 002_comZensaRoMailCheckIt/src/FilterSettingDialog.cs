@@ -208,6 +208,9 @@ namespace com.ZensaRo.MailCheckIt
 			// 
 			// notifyTabPage
 			// 
+			// The lists and their buttons keep the default anchor: under Mono's auto-scaling a control
+			// anchored inside a tab page grows with the page and again by the scale, which put the
+			// buttons below the page.
 			this.notifyTabPage.Controls.Add(this.notifyListLabel);
 			this.notifyTabPage.Controls.Add(this.notifyDelButton);
 			this.notifyTabPage.Controls.Add(this.notifyEditButton);
@@ -233,7 +236,6 @@ namespace com.ZensaRo.MailCheckIt
 			// 
 			// notifyDelButton
 			// 
-			this.notifyDelButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
 			this.notifyDelButton.Enabled = false;
 			this.notifyDelButton.Location = new System.Drawing.Point(303, 318);
 			this.notifyDelButton.Name = "notifyDelButton";
@@ -244,7 +246,6 @@ namespace com.ZensaRo.MailCheckIt
 			// 
 			// notifyEditButton
 			// 
-			this.notifyEditButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
 			this.notifyEditButton.Enabled = false;
 			this.notifyEditButton.Location = new System.Drawing.Point(183, 318);
 			this.notifyEditButton.Name = "notifyEditButton";
@@ -255,7 +256,6 @@ namespace com.ZensaRo.MailCheckIt
 			// 
 			// notifyAddButton
 			// 
-			this.notifyAddButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
 			this.notifyAddButton.Location = new System.Drawing.Point(63, 318);
 			this.notifyAddButton.Name = "notifyAddButton";
 			this.notifyAddButton.Size = new System.Drawing.Size(96, 24);
@@ -265,9 +265,6 @@ namespace com.ZensaRo.MailCheckIt
 			// 
 			// notifyListView
 			// 
-			this.notifyListView.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
-				| System.Windows.Forms.AnchorStyles.Left) 
-				| System.Windows.Forms.AnchorStyles.Right)));
 			this.notifyListView.CheckBoxes = true;
 			this.notifyListView.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
 																							  this.notifyUseColumnHeader,
@@ -342,7 +339,6 @@ namespace com.ZensaRo.MailCheckIt
 			// 
 			// notNotifyDelButton
 			// 
-			this.notNotifyDelButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
 			this.notNotifyDelButton.Enabled = false;
 			this.notNotifyDelButton.Location = new System.Drawing.Point(303, 318);
 			this.notNotifyDelButton.Name = "notNotifyDelButton";
@@ -353,7 +349,6 @@ namespace com.ZensaRo.MailCheckIt
 			// 
 			// notNotifyEditButton
 			// 
-			this.notNotifyEditButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
 			this.notNotifyEditButton.Enabled = false;
 			this.notNotifyEditButton.Location = new System.Drawing.Point(183, 318);
 			this.notNotifyEditButton.Name = "notNotifyEditButton";
@@ -364,7 +359,6 @@ namespace com.ZensaRo.MailCheckIt
 			// 
 			// notNotifyAddButton
 			// 
-			this.notNotifyAddButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
 			this.notNotifyAddButton.Location = new System.Drawing.Point(63, 318);
 			this.notNotifyAddButton.Name = "notNotifyAddButton";
 			this.notNotifyAddButton.Size = new System.Drawing.Size(96, 24);
@@ -374,9 +368,6 @@ namespace com.ZensaRo.MailCheckIt
 			// 
 			// notNotifyListView
 			// 
-			this.notNotifyListView.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
-				| System.Windows.Forms.AnchorStyles.Left) 
-				| System.Windows.Forms.AnchorStyles.Right)));
 			this.notNotifyListView.CheckBoxes = true;
 			this.notNotifyListView.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
 																								 this.notNotifyUseColumnHeader,
@@ -451,7 +442,6 @@ namespace com.ZensaRo.MailCheckIt
 			// 
 			// delDelButton
 			// 
-			this.delDelButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
 			this.delDelButton.Enabled = false;
 			this.delDelButton.Location = new System.Drawing.Point(303, 318);
 			this.delDelButton.Name = "delDelButton";
@@ -462,7 +452,6 @@ namespace com.ZensaRo.MailCheckIt
 			// 
 			// delEditButton
 			// 
-			this.delEditButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
 			this.delEditButton.Enabled = false;
 			this.delEditButton.Location = new System.Drawing.Point(183, 318);
 			this.delEditButton.Name = "delEditButton";
@@ -473,7 +462,6 @@ namespace com.ZensaRo.MailCheckIt
 			// 
 			// delAddButton
 			// 
-			this.delAddButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
 			this.delAddButton.Location = new System.Drawing.Point(63, 318);
 			this.delAddButton.Name = "delAddButton";
 			this.delAddButton.Size = new System.Drawing.Size(96, 24);
@@ -483,9 +471,6 @@ namespace com.ZensaRo.MailCheckIt
 			// 
 			// delListView
 			// 
-			this.delListView.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
-				| System.Windows.Forms.AnchorStyles.Left) 
-				| System.Windows.Forms.AnchorStyles.Right)));
 			this.delListView.CheckBoxes = true;
 			this.delListView.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
 																						   this.delUseColumnHeader,

@@ -705,11 +705,12 @@ namespace com.ZensaRo.MailCheckIt {
         (MailFilterManager)mailFilterManagerList[this.accountCheckedListBox.SelectedIndex];
       dlg.IsEdit = true;
       dlg.ShowDialog(this);
-      // The Account object is shared with accountList, so only the displayed name has to be
-      // refreshed here.
+      // The Account object is shared with accountList, so only the row has to be refreshed
+      // here: its name, and its check, which Mono's list box drops when a row is replaced.
       if(dlg.IsOKButtonClicked){
         int selectedIndex = this.accountCheckedListBox.SelectedIndex;
         this.accountCheckedListBox.Items[selectedIndex] = dlg.Account.DisplayName;
+        this.accountCheckedListBox.SetItemChecked(selectedIndex, dlg.Account.IsUse);
       }
       dlg.Dispose();
       dlg = null;
