@@ -434,8 +434,12 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			Assert.AreEqual("フィルタ名が入力されていません\n同名のフィルタが存在します\nヘッダー値が入力されていません(条件A)\n" +
 				"本文に選択したフィルタの条件を指定することはできません(条件A)\n正規表現使用時には選択したフィルタの条件を指定することはできません(条件A)\n" +
 				"ヘッダー値が不正です(条件A)\nヘッダー値が入力されていません(条件B)\n" + (FilterInputDialog.HEADER_NAMES.Length + 1), seen);
-			Assert.AreEqual(1, ((ListView)TestEnv.Get(fd, "notifyListView")).Items.Count);
+			ListView groups = (ListView)TestEnv.Get(fd, "notifyListView");
+			groups.Items[0].Selected = true;
+			Assert.AreEqual("選択したフィルタを削除しますか？", TestEnv.AnswerBoxes(DialogResult.Yes, delegate { TestEnv.Click(fd, "notifyDelButton"); }));
+			Assert.AreEqual(0, groups.Items.Count);
 			TestEnv.Click(fd, "okButton");
+			Assert.AreEqual(0, m.NotifyFilterList.Count);
 			fd.Dispose();
 			string ext = File.ReadAllText(TestEnv.Dir + "ExtHeader.xml");
 			Assert.IsFalse(ext.Contains("X-Old"));
@@ -452,11 +456,13 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			CheckedListBox list = (CheckedListBox)TestEnv.Get(d, "accountCheckedListBox");
 			list.SelectedIndex = 2;
 			TestEnv.Click(d, "accountUpButton");
-			list.SetItemChecked(1, false);
 			list.SelectedIndex = 0;
+			TestEnv.Click(d, "accountDownButton");
+			list.SetItemChecked(0, false);
+			list.SelectedIndex = 1;
 			TestEnv.Drive(delegate { TestEnv.Click(d, "accountEditButton"); },
 				delegate(Form a) { TestEnv.Set(a, "nameTextBox", "A2"); TestEnv.Click(a, "okButton"); });
-			Assert.AreEqual("A2+ C- B+", TestEnv.Row(list, 0) + " " + TestEnv.Row(list, 1) + " " + TestEnv.Row(list, 2));
+			Assert.AreEqual("C- A2+ B+", TestEnv.Row(list, 0) + " " + TestEnv.Row(list, 1) + " " + TestEnv.Row(list, 2));
 			list.SelectedIndex = 2;
 			Assert.AreEqual("選択したアカウントを削除しますか？", TestEnv.AnswerBoxes(DialogResult.No, delegate { TestEnv.Click(d, "accountDelButton"); }));
 			Assert.AreEqual(3, list.Items.Count);
@@ -470,7 +476,7 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			ArrayList managers = am.GetMailFilterManagerList();
 			Assert.AreEqual(2, accounts.Count);
 			Assert.IsFalse(Directory.Exists(TestEnv.Dir + "ACCOUNT/Account2"));
-			string[] expect = { "A2 True fA", "C False fC" };
+			string[] expect = { "C False fC", "A2 True fA" };
 			for (int i = 0; i < 2; i++) {
 				Account a = (Account)accounts[i];
 				MailFilterGroup g = (MailFilterGroup)((MailFilterManager)managers[i]).NotifyFilterList[0];
