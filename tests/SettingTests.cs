@@ -164,6 +164,7 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			Timer timer = (Timer)TestEnv.Get(form, "checkTimer");
 			Assert.AreEqual(5 * 60000, timer.Interval);
 			Assert.IsTrue(timer.Enabled);
+			Assert.IsTrue(((MenuItem)TestEnv.Get(form, "mailerMenuItem")).Enabled);
 			Hashtable file = TestEnv.ReadResources("MailCheckIt_Setting.resources");
 			Assert.AreEqual("5", file["TimerIntervalMin"]);
 			Assert.AreEqual("30", file["AutoHidePopupSec"]);
