@@ -76,6 +76,19 @@ namespace com.ZensaRo.MailCheckIt.Tests
 		}
 
 		[Test]
+		public void ViewerStartsAgainAtItsSavedSize()
+		{
+			LogViewer.MainForm viewer = new LogViewer.MainForm();
+			viewer.Show();
+			System.Drawing.Size first = viewer.ClientSize;
+			viewer.Close();
+			viewer = new LogViewer.MainForm();
+			viewer.Show();
+			Assert.AreEqual(first, viewer.ClientSize);
+			viewer.Close();
+		}
+
+		[Test]
 		public void ViewerAboutBoxOpens()
 		{
 			LogViewer.MainForm viewer = new LogViewer.MainForm();

@@ -18,6 +18,7 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			if (Directory.Exists(Dir + "ACCOUNT")) Directory.Delete(Dir + "ACCOUNT", true);
 			foreach (string f in Directory.GetFiles(Dir + "LOGS")) File.Delete(f);
 			File.Delete(Dir + "ExtHeader.xml");
+			File.Delete(Dir + "LogViewer.resources");
 		}
 
 		internal static object Get(object o, string name)

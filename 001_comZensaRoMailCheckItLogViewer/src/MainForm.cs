@@ -94,9 +94,6 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 			// The open dialog starts in the LOGS folder under the executable. Its FileName also
 			// serves as the path of the currently open log for reloads, overwrites and deletes.
 			this.openFileDialog1.InitialDirectory = Application.StartupPath + Path.DirectorySeparatorChar + "LOGS";
-			// This is read after InitializeComponent so the saved sizes and column widths override
-			// the designer defaults.
-			DoMainResourceRead();
 			// Watcher setup failures are swallowed, so the viewer still works without change
 			// notifications. Every later watcher access is wrapped in try for the same reason.
 			try {
@@ -1539,6 +1536,9 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 		/// <param name="e"></param>
 		private void MainForm_Load(object sender, System.EventArgs e)
 		{
+			// This is read at Load, after the form's auto-scaling, so the saved sizes and column
+			// widths override the designer defaults and are not scaled again on every start.
+			DoMainResourceRead();
 			if(hasCommandLineArgs) {
 				// The path is placed in the open dialog's FileName because the rest of the form
 				// treats that value as the current file.
