@@ -572,8 +572,9 @@ namespace com.ZensaRo.MailCheckIt
 				pop3Manager.DoDisConnect();
 				this.DoChange4Connect(false);
 				// This path returns before the later try, so its finally does not run. The dialog
-				// is hidden and the cursor reset here by hand.
-				this.processDialog.Hide();
+				// is closed (as the finally does; Hide from this thread hangs under Mono) and the
+				// cursor reset here by hand.
+				this.processDialog.Close();
 				this.Cursor = Cursors.Default;
 				Clear();
 				return;

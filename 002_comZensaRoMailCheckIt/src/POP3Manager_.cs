@@ -430,6 +430,8 @@ namespace com.ZensaRo.MailCheckIt
 							}
 						}
 					}
+					//stop the timer once the reply is complete
+					timeoutTimer.Enabled = false;
 					replyMemoryStream.Close();
 					replyMemoryStream = null;
 					receiveBuffer = null;
