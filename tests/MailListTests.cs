@@ -102,9 +102,9 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			StringAssert.Contains("Subject: 会議の議事録\r\n", texts);
 			StringAssert.Contains("\n\nMinutes below.なし|", texts);
 			StringAssert.Contains("\n\nPlease pay.請求(非通知)|", texts);
-			// The detail window stays on the screen, so its 確認 button and filter condition can be reached.
-			Button ok = (Button)TestEnv.Get(details[0], "okButton");
-			Assert.LessOrEqual(ok.RectangleToScreen(ok.ClientRectangle).Bottom, Screen.GetWorkingArea(ok).Bottom);
+			// The detail window is the screen height - 100 high (its rule), not scaled past the screen.
+			MailDetailDialog first = (MailDetailDialog)details[0];
+			Assert.AreEqual(Screen.GetWorkingArea(first).Height - 100, first.ClientSize.Height);
 
 			TestEnv.Click(d, "okButton");
 			Assert.IsTrue(d.IsDisposed);
@@ -132,6 +132,14 @@ namespace com.ZensaRo.MailCheckIt.Tests
 
 			TestEnv.Click(d, "connectButton");
 			CollectionAssert.AreEqual(new string[] { "Invoice December", "会議の議事録" }, Subjects(d));
+
+			// A session the server has dropped: 削除 fails on NOOP, says so and leaves the dialog disconnected.
+			((System.Net.Sockets.TcpClient)TestEnv.Get(TestEnv.Get(d, "pop3Manager"), "tcpClient")).Close();
+			List(d).Items[0].Selected = true;
+			Assert.AreEqual("選択したメールを削除しますか？|サーバ接続に失敗しました。\n接続を切断します。", TestEnv.AnswerBoxes(DialogResult.Yes, delegate { TestEnv.Click(d, "deleteButton"); }));
+			Assert.AreEqual("接続(&C)", Button(d));
+			Assert.AreEqual(0, List(d).Items.Count);
+			Assert.AreEqual(2, server.Count("taro"));
 			TestEnv.Click(d, "okButton");
 		}
 
