@@ -58,7 +58,8 @@ namespace com.ZensaRo.MailCheckIt
 			this.Text = System.Windows.Forms.Application.ProductName + " - メールの詳細";
 
 			// 画面高さが700を超えるとき画面高は画面高さ-100にする
-			// Set at Load, after the form is scaled to its font, so the scaling cannot push it past the screen.
+			// Set at Load, after the form is scaled to its font, so the scaling cannot push it past
+			// the screen.
 			this.Load += delegate {
 			Rectangle scr = Screen.GetWorkingArea( this );
 			// Worked case: a working area 1040 high gives a client height of 940, while smaller
