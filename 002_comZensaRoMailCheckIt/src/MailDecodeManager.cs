@@ -90,7 +90,7 @@ namespace com.ZensaRo.MailCheckIt
 					}
 					else						// Q mode
 					{
-						StrBuilder.Append( beforeSpaceSt + GetQDecodeString( encName, contentsSt ) );
+						StrBuilder.Append( beforeSpaceSt + GetQDecodeString( encName, contentsSt.Replace( "_", " " ) ) );
 					}
 					fromIndexPosition = selectedIndexPosition;
 				}
@@ -177,7 +177,7 @@ namespace com.ZensaRo.MailCheckIt
 									// returns the input unchanged.
 									if( headerContentTypeSt.ToLower().IndexOf( "text/plain" ) > -1 || headerContentTypeSt.ToLower().IndexOf( "text/html" ) > -1 )
 									{
-										string decodedSt = GetBase64DecodeString( baseSt );
+										string decodedSt = GetBase64DecodeString( charsetSt, baseSt );
 										if( decodedSt.Length > 0 )
 											baseSt = decodedSt;
 									}
@@ -424,7 +424,7 @@ namespace com.ZensaRo.MailCheckIt
 										case "base64":
 											if( headerContentTypeSt.ToLower().IndexOf( "text/plain" ) > -1 || headerContentTypeSt.ToLower().IndexOf( "text/html" ) > -1 )
 											{
-												string decodedSt = GetBase64DecodeString( baseSt );
+												string decodedSt = GetBase64DecodeString( "iso-2022-jp", baseSt );
 												if( decodedSt.Length > 0 )
 													baseSt = decodedSt;
 											}
@@ -522,12 +522,12 @@ namespace com.ZensaRo.MailCheckIt
 					{
 						break;
 					}
-					int enterPos = valueSt.IndexOf( Environment.NewLine, equalPos );
+					int enterPos = valueSt.IndexOf( "\r\n", equalPos );
 					if( enterPos > -1 )
 					{
 						if( enterPos - equalPos < 2 )	// "="で行末は前の行にくっつける
 						{
-							targetPosition = enterPos + Environment.NewLine.Length;
+							targetPosition = enterPos + "\r\n".Length;
 							continue;
 						}
 					}
@@ -731,7 +731,7 @@ namespace com.ZensaRo.MailCheckIt
 						tmpBytes[ ii + 1 ] = (byte)(tmpBytes[ ii + 1 ] + 0x01);
 					}
 				}
-				return thisEncoding.GetString( tmpBytes );
+				return Encoding.GetEncoding( "Shift_JIS" ).GetString( tmpBytes );
 			}
 			catch ( Exception )
 			{
@@ -759,10 +759,10 @@ namespace com.ZensaRo.MailCheckIt
 						case 0x0D:
 							continue;
 					}
-					// Every byte below 0x21 except CR and LF, space included, is raised by 0x80
+					// Every control byte below 0x20 except CR and LF is raised by 0x80
 					// together with the byte after it, which is then skipped. The addition wraps
 					// at 256, so a following 0xA0 becomes 0x20.
-					if( tmpBytes[ ii ] < 0x21 )
+					if( tmpBytes[ ii ] < 0x20 )
 					{
 						tmpBytes[ ii ] = (byte)( tmpBytes[ ii ] + 0x80 );
 						if( ii < tmpBytes.Length - 1)
@@ -852,14 +852,14 @@ namespace com.ZensaRo.MailCheckIt
 		//! </summary>
 		//! <param name="valueSt"></param>
 		//! <returns></returns>
-		internal static string GetBase64DecodeString( string valueSt )
+		internal static string GetBase64DecodeString( string encName, string valueSt )
 		{
 			try
 			{
 
- 				// The bytes are always read as iso-2022-jp, whatever the part's charset. CRLF and
+ 				// The bytes are read in the part's charset. CRLF and
  				// every "." are removed before decoding, and a newline is appended to the result.
- 				Encoding thisEncoding = Encoding.GetEncoding( "iso-2022-jp" );
+ 				Encoding thisEncoding = Encoding.GetEncoding( encName );
 				Decoder decoder = thisEncoding.GetDecoder();
 
 				string tmpSt = valueSt.Replace( "\r\n", "" );

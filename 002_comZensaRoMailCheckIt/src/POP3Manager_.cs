@@ -656,7 +656,7 @@ namespace com.ZensaRo.MailCheckIt
 
 			mailInfo.Header = MailDecodeManager.DoHeaderDecoding(reply.Substring(begin + "\r\n".Length, end - begin));
 			mailInfo.MailInfoHash = MailDecodeManager.DoParseHeader(mailInfo.Header);
-			int bodyEndLocation = reply.LastIndexOf("\r\n.\r\n");			//本文の終了位置を取得
+			int bodyEndLocation = reply.LastIndexOf("\r\n.\r\n") + "\r\n".Length;	//本文の終了位置を取得（最後の改行を含む）
 
 			bool containAttach = false;	//添付ファイルがあるかどうか
 
