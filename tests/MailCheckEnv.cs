@@ -65,7 +65,16 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			MainForm f = new MainForm();
 			MainForm.MainOwnerForm = f;
 			form = f;
-			return AnswerBoxes(DialogResult.OK, delegate { f.Show(); });
+			// Guard: should the boxes repeat without end, the accounts are taken away after four.
+			ArrayList seen = new ArrayList();
+			System.Windows.Forms.Timer guard = new System.Windows.Forms.Timer();
+			guard.Interval = 20;
+			guard.Tick += delegate {
+				foreach (Form b in Application.OpenForms) if (b.GetType().Name == "MessageBoxForm" && !seen.Contains(b)) seen.Add(b);
+				if (seen.Count > 4 && Directory.Exists(Dir + "ACCOUNT")) Directory.Delete(Dir + "ACCOUNT", true);
+			};
+			guard.Start();
+			try { return AnswerBoxes(DialogResult.OK, delegate { f.Show(); }); } finally { guard.Dispose(); }
 		}
 
 		/// <summary>Ends MainForm through its exit item (the popup is hidden first).</summary>

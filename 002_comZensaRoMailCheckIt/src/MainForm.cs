@@ -1065,6 +1065,8 @@ namespace com.ZensaRo.MailCheckIt
 
 		private void MainForm_Load(object sender, System.EventArgs e)
 		{
+			// Under Mono a change of ShowInTaskbar recreates the handle and raises Load again.
+			this.Load -= new System.EventHandler(this.MainForm_Load);
 			try
 			{
 				Hashtable hash = new Hashtable();
