@@ -80,7 +80,8 @@ namespace com.ZensaRo.MailCheckIt.Tests
 		/// <summary>Ends MainForm through its exit item (the popup is hidden first).</summary>
 		internal static void Exit(MainForm form)
 		{
-			((Form)Get(form, "notifyDialog")).Hide();
+			Form popup = (Form)Get(form, "notifyDialog");
+			popup.Hide();
 			Click(form, "exitMenuItem");
 		}
 
@@ -105,6 +106,11 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			DateTime end = DateTime.Now.AddSeconds(seconds);
 			while (!done() && DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(20); }
 			return done();
+		}
+
+		internal static string CommandLine(System.Diagnostics.Process p)
+		{
+			try { return File.ReadAllText("/proc/" + p.Id + "/cmdline"); } catch (Exception) { return ""; }
 		}
 
 		[DllImport("libc")] static extern int dup(int fd);

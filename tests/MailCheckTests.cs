@@ -118,5 +118,100 @@ namespace com.ZensaRo.MailCheckIt.Tests
 				} finally { TestEnv.Exit(form); }
 			}
 		}
+
+		[Test]
+		public void PopupSortsMarksAndTheMarkedMailIsDeletedAtTheNextCheck()
+		{
+			using (Pop3Server server = new Pop3Server()) {
+				Account plain = server.AddUser("plain", "alice", "secret1", false);
+				plain.IsDeleteLog = true;
+				TestEnv.SaveAccounts(new Account[] { plain }, new MailFilterManager[] { new MailFilterManager() });
+				foreach (string s in new string[] { "b-two", "a-one", "c-three" })
+					server.Deliver("alice", "From: f@example.com", "Subject: " + s, "Message-ID: <" + s + "@t>", "", "body of " + s);
+				TestEnv.Settings("NotifyedMailNotNotify=True", "AutoHidePopup=True", "AutoHidePopupSec=1");
+				MainForm form;
+				TestEnv.Start(out form);
+				NotifyDialog popup = (NotifyDialog)TestEnv.Get(form, "notifyDialog");
+				try {
+					TestEnv.Click(form, "checkMenuItem");
+					Assert.IsTrue(popup.Visible);
+					TestEnv.Call(popup, "mailListView_ColumnClick", popup.mailListView, new ColumnClickEventArgs(4));
+					Assert.AreEqual("a-one|b-two|c-three", string.Join("|", (string[])Column(popup, 4).ToArray(typeof(string))));
+					TestEnv.Call(popup, "mailListView_ColumnClick", popup.mailListView, new ColumnClickEventArgs(4));
+					Assert.AreEqual("c-three|b-two|a-one", string.Join("|", (string[])Column(popup, 4).ToArray(typeof(string))));
+					TestEnv.Click(popup, "selectAllMenuItem");
+					Assert.AreEqual(3, popup.mailListView.SelectedItems.Count);
+
+					// a-one marked with Delete; b-two marked from the menu, then unmarked with Shift+Delete.
+					ListViewItem a = Select(popup, "a-one");
+					TestEnv.Call(popup, "mailListView_KeyDown", popup.mailListView, new KeyEventArgs(Keys.Delete));
+					ListViewItem b = Select(popup, "b-two");
+					TestEnv.Click(popup, "deleteOnMenuItem");
+					Assert.AreEqual(1, b.ImageIndex);
+					TestEnv.Call(popup, "mailListView_KeyDown", popup.mailListView, new KeyEventArgs(Keys.Delete | Keys.Shift));
+					Assert.AreEqual("1/0", a.ImageIndex + "/" + b.ImageIndex);
+					TestEnv.Click(popup, "okButton");
+					Assert.IsFalse(popup.Visible);
+
+					// 今すぐチェック from the popup: the marked mail is deleted and logged, the others were already shown.
+					TestEnv.Click(form, "confirmMenuItem");
+					TestEnv.Click(popup, "checkMenuItem");
+					Assert.AreEqual(2, server.Count("alice"));
+					StringAssert.Contains(" Deleted (削除予約) -----\nFrom: f@example.com\r\nSubject: a-one\r\n", TestEnv.TodaysLog());
+					Assert.AreEqual("2通|0通|1通", popup.notifyCountLabel.Text + "|" + popup.notNotifyCountLabel.Text + "|" + popup.deleteCountLabel.Text);
+					Assert.AreEqual("既通知|既通知", Select(popup, "b-two").SubItems[2].Text + "|" + Select(popup, "c-three").SubItems[2].Text);
+					Assert.IsTrue(popup.Visible);
+					Assert.IsTrue(TestEnv.WaitFor(3, delegate { return !popup.Visible; }), "AutoHidePopup");
+				} finally { TestEnv.Exit(form); }
+			}
+		}
+
+		[Test]
+		public void MailerAndLogViewerAreLaunched()
+		{
+			using (Pop3Server server = new Pop3Server()) {
+				Account plain = server.AddUser("plain", "alice", "secret1", false);
+				plain.IsDeleteLog = true;
+				MailFilterManager filters = new MailFilterManager();
+				filters.DeleteFilterList.Add(TestEnv.Group("spam", 0, TestEnv.Rule("Subject", "spam", 0, false, false, false)));
+				TestEnv.SaveAccounts(new Account[] { plain }, new MailFilterManager[] { filters });
+				server.Deliver("alice", "From: x@spam.example", "Subject: " + Jis("迷惑 spam"), "Content-Type: text/plain; charset=ISO-2022-JP", "", "cheap pills");
+				MainForm form;
+				TestEnv.Start(out form);
+				try {
+					Assert.IsFalse(((MenuItem)TestEnv.Get(form, "mailerMenuItem")).Enabled);
+					TestEnv.Click(form, "checkMenuItem");
+					TestEnv.Click(form, "logMenuItem");
+					string cmd = TestEnv.Dir + "LogViewer.exe\0" + TestEnv.Dir + "LOGS/delete_" + DateTime.Today.ToString("yyyyMMdd") + ".log\0";
+					Process viewer = null;
+					TestEnv.WaitFor(10, delegate { return (viewer = Array.Find(Process.GetProcesses(), p => TestEnv.CommandLine(p).EndsWith(cmd))) != null; });
+					Assert.IsNotNull(viewer, "LogViewer with today's log");
+					viewer.Kill();
+				} finally { TestEnv.Exit(form); }
+
+				// The viewer shows the log as the check wrote it.
+				LogViewer.MainForm view = new LogViewer.MainForm();
+				view.Show();
+				((OpenFileDialog)TestEnv.Get(view, "openFileDialog1")).FileName = TestEnv.Dir + "LOGS/delete_" + DateTime.Today.ToString("yyyyMMdd") + ".log";
+				TestEnv.Call(view, "DoOpenProc");
+				ListViewItem item = ((ListView)TestEnv.Get(view, "listView1")).Items[0];
+				Assert.AreEqual("plain|迷惑 spam|x@spam.example", item.Text + "|" + item.SubItems[2].Text + "|" + item.SubItems[3].Text);
+				StringAssert.Contains("cheap pills", ((RichTextBox)TestEnv.Get(view, "richTextBox1")).Text);
+				view.Dispose();
+				File.Delete(TestEnv.Dir + "LogViewer.resources");
+
+				string script = TestEnv.Dir + "mailer.sh";
+				File.WriteAllText(script, "#!/bin/sh\ntouch " + TestEnv.Dir + "mailer-ran\n");
+				Process.Start("chmod", "+x " + script).WaitForExit();
+				File.Delete(TestEnv.Dir + "mailer-ran");
+				TestEnv.Settings("MailerPath=" + script);
+				TestEnv.Start(out form);
+				try {
+					Assert.IsTrue(((MenuItem)TestEnv.Get(form, "mailerMenuItem")).Enabled);
+					TestEnv.Click(form, "mailerMenuItem");
+					Assert.IsTrue(TestEnv.WaitFor(5, delegate { return File.Exists(TestEnv.Dir + "mailer-ran"); }));
+				} finally { TestEnv.Exit(form); }
+			}
+		}
 	}
 }

@@ -752,11 +752,11 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 				} catch(Exception) {
 				}
 				// ReadLine drops the original line endings and every line is re-terminated with
-				// Environment.NewLine. The markers in DoMailSplit rely on this uniform ending.
+				// CRLF, the line end the mail decoder reads. The markers in DoMailSplit rely on this uniform ending.
 				readStream = new StreamReader(File.OpenRead(fi.FullName), Encoding.Default);
 				String readLine;
 				while((readLine = readStream.ReadLine()) != null) {
-					sb.Append(readLine + Environment.NewLine);
+					sb.Append(readLine + "\r\n");
 				}
 				listView1.Items.Clear();
 				// The direction resets on reload, but sortedColumIndex is kept. A click on the
@@ -877,9 +877,9 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 			// example, "----- (acc) x -----\r\nSubject: a\r\n\r\nbody\r\n" plus the dash line
 			// gives Account "acc", HeaderText "Subject: a", and ContentText "body\r\n".
 			String head = "----- (";
-			String heSL = "-----" + Environment.NewLine;
-			String innerEnd = "-------------------------------------------------" + Environment.NewLine + Environment.NewLine;
-			String headEnd = Environment.NewLine + Environment.NewLine;
+			String heSL = "-----\r\n";
+			String innerEnd = "-------------------------------------------------\r\n\r\n";
+			String headEnd = "\r\n\r\n";
 			int oneMailStart = 0;
 			int headerStart = 0;
 			int headerEnd = 0;
@@ -891,7 +891,7 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 				loop = baseSt.IndexOf(head, oneMailEnd);
 				if(loop <= -1) {break;}
 				headerStart = baseSt.IndexOf(heSL, loop);
-				headerEnd   = baseSt.IndexOf(Environment.NewLine, loop);
+				headerEnd   = baseSt.IndexOf("\r\n", loop);
 				// The "-----" closing the split line must lie on the same line as "----- (".
 				// Otherwise the block is not a split line.
 				if(headerStart <= -1 || headerStart >= headerEnd) {

@@ -426,12 +426,9 @@ namespace com.ZensaRo.MailCheckIt
 		/** メーラー起動 */
 		private void mailerMenuItem_Click(object sender, System.EventArgs e)
 		{
-			Thread thread;
-
-			// The mailer is started on a separate thread. DoMailerLaunch then touches this form's
-			// properties from that thread.
-			thread = new Thread(new ThreadStart(DoMailerLaunch));
-			thread.Start();
+			// The mailer is started on this thread: DoMailerLaunch touches this form's properties,
+			// which from another thread hangs Mono's X11 driver.
+			DoMailerLaunch();
 
 			notifyIcon.Icon = defualtIcon;
 		}
