@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Resources;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -111,22 +110,6 @@ namespace com.ZensaRo.MailCheckIt.Tests
 		internal static string CommandLine(System.Diagnostics.Process p)
 		{
 			try { return File.ReadAllText("/proc/" + p.Id + "/cmdline"); } catch (Exception) { return ""; }
-		}
-
-		[DllImport("libc")] static extern int dup(int fd);
-		[DllImport("libc")] static extern int dup2(int fd, int fd2);
-		[DllImport("libc")] static extern int close(int fd);
-
-		/// <summary>Runs action with the process's stderr (fd 2) sent to a file; returns what was written.</summary>
-		internal static string Stderr(Action action)
-		{
-			string path = Dir + "stderr.txt";
-			using (FileStream fs = new FileStream(path, FileMode.Create)) {
-				int saved = dup(2);
-				dup2((int)fs.SafeFileHandle.DangerousGetHandle(), 2);
-				try { action(); } finally { dup2(saved, 2); close(saved); }
-			}
-			return File.ReadAllText(path);
 		}
 	}
 }

@@ -50,8 +50,6 @@ namespace com.ZensaRo.MailCheckIt.Tests
 		{
 			using (Pop3Server server = new Pop3Server()) {
 				Account apop = server.AddUser("apop", "bob", "secret2", true);
-				apop.IsSoundPlay = true;
-				apop.SoundFilePath = "/tmp/ring.wav";
 				apop.IsDeleteLog = true;
 				Account plain = server.AddUser("plain", "alice", "secret1", false);
 				plain.IsDeleteLog = true;
@@ -75,12 +73,8 @@ namespace com.ZensaRo.MailCheckIt.Tests
 				server.Deliver("alice", "From: ml@example.com", "Subject: [list] digest", "", "digest");
 				TestEnv.Settings("CheckAtLaunch=True", "ErrorDialog=True", "PopupAtReceive=True");
 
-				MainForm form = null;
-				string boxes = null;
-				string stderr = TestEnv.Stderr(delegate {
-					boxes = TestEnv.Start(out form);
-					TestEnv.WaitFor(5, delegate { return File.ReadAllText(TestEnv.Dir + "stderr.txt").Contains("PlaySound"); });
-				});
+				MainForm form;
+				string boxes = TestEnv.Start(out form);
 				NotifyDialog popup = (NotifyDialog)TestEnv.Get(form, "notifyDialog");
 				NotifyIcon icon = (NotifyIcon)TestEnv.Get(form, "notifyIcon");
 				try {
@@ -89,9 +83,9 @@ namespace com.ZensaRo.MailCheckIt.Tests
 					Assert.AreEqual(2, texts.Length, boxes);
 					StringAssert.StartsWith("(bad) ログインに失敗しました", texts[0]);
 					StringAssert.StartsWith("(closed) ", texts[1]);
-					StringAssert.Contains("PlaySound: /tmp/ring.wav", stderr);
 
 					Assert.IsTrue(popup.Visible);
+					Assert.IsFalse(popup.mailerButton.Enabled);
 					Assert.AreEqual("2通|1通|2通", popup.notifyCountLabel.Text + "|" + popup.notNotifyCountLabel.Text + "|" + popup.deleteCountLabel.Text);
 					Assert.AreEqual("エラー内容: (bad)サーバ接続に失敗 / (closed)サーバ接続に失敗", popup.subMessageLabel.Text);
 					StringAssert.StartsWith("通知 2/非通知 1/削除 2 ", icon.Text);

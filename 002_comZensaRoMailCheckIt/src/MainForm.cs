@@ -732,7 +732,7 @@ namespace com.ZensaRo.MailCheckIt
 			}
 
 			notifyDialog.okButton.Enabled = true;
-			notifyDialog.mailerButton.Enabled = true;
+			notifyDialog.mailerButton.Enabled = settingList["MailerPath"].ToString().Length > 0;
 			notifyDialog.logviewButton.Enabled = true;
 			notifyDialog.mailListView.Enabled = true;
 
