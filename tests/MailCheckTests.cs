@@ -207,5 +207,31 @@ namespace com.ZensaRo.MailCheckIt.Tests
 				} finally { TestEnv.Exit(form); }
 			}
 		}
+
+		[Test]
+		public void SoundPlaysWhenNotifyMailArrives()
+		{
+			// MailCheckIt.exe runs in a process of its own, as a user starts it; the sound stand-in reports on its stderr.
+			using (Pop3Server server = new Pop3Server()) {
+				Account a = server.AddUser("sound", "dave", "pw", true);
+				a.IsSoundPlay = true;
+				a.SoundFilePath = "/tmp/ring.wav";
+				TestEnv.SaveAccounts(new Account[] { a }, new MailFilterManager[] { new MailFilterManager() });
+				server.Deliver("dave", "From: f@example.com", "Subject: hi", "", "body");
+				TestEnv.Settings("CheckAtLaunch=True");
+				ProcessStartInfo psi = new ProcessStartInfo("mono", "MailCheckIt.exe");
+				psi.WorkingDirectory = TestEnv.Dir;
+				psi.UseShellExecute = false;
+				psi.RedirectStandardError = true;
+				Process app = Process.Start(psi);
+				StringBuilder err = new StringBuilder();
+				app.ErrorDataReceived += delegate(object o, DataReceivedEventArgs e) { lock (err) err.Append(e.Data + "\n"); };
+				app.BeginErrorReadLine();
+				bool played = TestEnv.WaitFor(20, delegate { lock (err) return err.ToString().Contains("PlaySound: /tmp/ring.wav"); });
+				app.Kill();
+				app.WaitForExit();
+				Assert.IsTrue(played, err.ToString());
+			}
+		}
 	}
 }
