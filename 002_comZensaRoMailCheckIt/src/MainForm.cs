@@ -426,12 +426,9 @@ namespace com.ZensaRo.MailCheckIt
 		/** メーラー起動 */
 		private void mailerMenuItem_Click(object sender, System.EventArgs e)
 		{
-			Thread thread;
-
-			// The mailer is started on a separate thread. DoMailerLaunch then touches this form's
-			// properties from that thread.
-			thread = new Thread(new ThreadStart(DoMailerLaunch));
-			thread.Start();
+			// The mailer is started on this thread: DoMailerLaunch touches this form's properties,
+			// which from another thread hangs Mono's X11 driver.
+			DoMailerLaunch();
 
 			notifyIcon.Icon = defualtIcon;
 		}
@@ -735,7 +732,7 @@ namespace com.ZensaRo.MailCheckIt
 			}
 
 			notifyDialog.okButton.Enabled = true;
-			notifyDialog.mailerButton.Enabled = true;
+			notifyDialog.mailerButton.Enabled = settingList["MailerPath"].ToString().Length > 0;
 			notifyDialog.logviewButton.Enabled = true;
 			notifyDialog.mailListView.Enabled = true;
 
@@ -1065,6 +1062,8 @@ namespace com.ZensaRo.MailCheckIt
 
 		private void MainForm_Load(object sender, System.EventArgs e)
 		{
+			// Under Mono a change of ShowInTaskbar recreates the handle and raises Load again.
+			this.Load -= new System.EventHandler(this.MainForm_Load);
 			try
 			{
 				Hashtable hash = new Hashtable();
