@@ -100,8 +100,8 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			foreach (MailDetailDialog w in details)
 				texts += ((RichTextBox)TestEnv.Get(w, "richTextBox")).Text + ((Label)TestEnv.Get(w, "filterConditionLabel")).Text + "|";
 			StringAssert.Contains("Subject: 会議の議事録\r\n", texts);
-			StringAssert.Contains("\n\nMinutes below.なし|", texts);
-			StringAssert.Contains("\n\nPlease pay.請求(非通知)|", texts);
+			StringAssert.Contains("\n\nMinutes below.\r\nなし|", texts);
+			StringAssert.Contains("\n\nPlease pay.\r\n請求(非通知)|", texts);
 			// The detail window is the screen height - 100 high (its rule), not scaled past the screen.
 			MailDetailDialog first = (MailDetailDialog)details[0];
 			Assert.AreEqual(Screen.GetWorkingArea(first).Height - 100, first.ClientSize.Height);

@@ -141,7 +141,7 @@ namespace com.ZensaRo.MailCheckIt.Tests
 		public void TearDown()
 		{
 			foreach (Form f in new ArrayList(Application.OpenForms)) if (!(f is MainForm)) f.Dispose();
-			foreach (Form f in new ArrayList(Application.OpenForms)) TestEnv.Click(f, "exitMenuItem");
+			foreach (Form f in new ArrayList(Application.OpenForms)) if (f is MainForm && !f.IsDisposed) TestEnv.Click(f, "exitMenuItem");
 		}
 
 		[Test]
