@@ -76,11 +76,19 @@ namespace com.ZensaRo.MailCheckIt.Tests
 		}
 
 		[Test]
-		public void ViewerStartsAgainAtItsSavedSize()
+		public void PopupAndViewerStartAgainAtTheirSavedSize()
 		{
+			System.Drawing.Size first = System.Drawing.Size.Empty;
+			for (int i = 0; i < 2; i++) {
+				MainForm form = TestEnv.StartMain();
+				TestEnv.Click(form, "confirmMenuItem");
+				Form popup = (Form)TestEnv.Get(form, "notifyDialog");
+				if (i == 0) first = popup.Size; else Assert.AreEqual(first, popup.Size);
+				TestEnv.Exit(form);
+			}
 			LogViewer.MainForm viewer = new LogViewer.MainForm();
 			viewer.Show();
-			System.Drawing.Size first = viewer.ClientSize;
+			first = viewer.ClientSize;
 			viewer.Close();
 			viewer = new LogViewer.MainForm();
 			viewer.Show();

@@ -1157,6 +1157,10 @@ namespace com.ZensaRo.MailCheckIt
 					// Bad or missing size entries are ignored and the designer's size is kept.
 					notifyDialog.Width = int.Parse(hash["width"].ToString());
 					notifyDialog.Height = int.Parse(hash["height"].ToString());
+					// Set again at the popup's Load, after Mono has scaled it to its font, so the
+					// saved size is not scaled again on every start.
+					Size savedSize = notifyDialog.Size;
+					notifyDialog.Load += delegate { notifyDialog.Size = savedSize; };
 				}
 				catch (Exception)
 				{
