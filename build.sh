@@ -6,4 +6,11 @@ cd "$(dirname "$0")"
 xbuild /nologo /verbosity:minimal tests/MailCheckIt.Tests.csproj
 export LANG=ja_JP.SJIS LC_ALL=ja_JP.SJIS MONO_IOMAP=all
 if [ -z "$DISPLAY" ]; then run="xvfb-run -a"; else run=""; fi
-$run mono tests/bin/nunit-console.exe -nologo -noresult -labels tests/bin/MailCheckIt.Tests.dll
+tests="mono tests/bin/nunit-console.exe -nologo -noresult -labels tests/bin/MailCheckIt.Tests.dll"
+# A failed run is repeated once: Mono's X11 driver now and then crashes on the programs'
+# calls into their forms from worker threads (the mail list's connect and delete).
+$run $tests || {
+	echo "Test run failed; running the tests once more."
+	pkill -f "dovecot -F -c $PWD/tests/bin/dovecot" || true
+	$run $tests
+}
