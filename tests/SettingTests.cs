@@ -12,8 +12,8 @@ namespace com.ZensaRo.MailCheckIt.Tests
 	{
 		internal static MainForm StartMain()
 		{
-			MainForm form = new MainForm();
-			Assert.AreEqual("", AnswerBoxes(DialogResult.OK, delegate { form.Show(); }));
+			MainForm form;
+			Assert.AreEqual("", Start(out form));
 			return form;
 		}
 
