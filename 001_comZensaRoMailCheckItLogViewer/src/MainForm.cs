@@ -712,10 +712,11 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 				}
 				logDeleteMenuItem.Enabled = true;
 			}
-			// The file is read on a worker thread while the modal progress dialog blocks this
-			// thread. DoOpenProc closes the dialog in its finally block, which ends ShowDialog.
-			Thread ct = new Thread(new ThreadStart(DoOpenProc));
-			ct.Start();
+			// The file is read from the modal progress dialog's message loop, once the dialog is
+			// shown. DoOpenProc closes the dialog in its finally block, which ends ShowDialog.
+			// (Read on a worker thread, it could close the dialog before it was shown, which
+			// disposed it, and the window was then changed from two threads at once.)
+			this.BeginInvoke(new MethodInvoker(DoOpenProc));
 			try {
 				processDialog.Message = "";
 				processDialog.ShowDialog(this);
