@@ -12,8 +12,8 @@ namespace com.ZensaRo.MailCheckIt.Tests
 	public class LogViewerTests
 	{
 		static readonly string Dashes = "-------------------------------------------------";
-		static readonly string JisMail = "From: boss@example.com\r\nSubject: =?ISO-2022-JP?B?" + Convert.ToBase64String(Encoding.GetEncoding("iso-2022-jp").GetBytes("会議のお知らせ"))
-			+ "?=\r\nContent-Type: text/plain; charset=ISO-2022-JP\r\n\r\n" + Encoding.ASCII.GetString(Encoding.GetEncoding("iso-2022-jp").GetBytes("明日十時から")) + "\r\n.\r\n";
+		static readonly string JisMail = "From: boss@example.com\r\nSubject: " + TestEnv.Jis("会議のお知らせ")
+			+ "\r\nContent-Type: text/plain; charset=ISO-2022-JP\r\n\r\n" + Encoding.ASCII.GetString(Encoding.GetEncoding("iso-2022-jp").GetBytes("明日十時から")) + "\r\n.\r\n";
 		static readonly string AttachedMail = "From: ann@example.com\r\nSubject: report\r\nContent-Type: multipart/mixed; boundary=\"XX\"\r\n\r\n"
 			+ "--XX\r\nContent-Type: text/plain; charset=iso-8859-1\r\nContent-Transfer-Encoding: quoted-printable\r\n\r\nsee the caf=E9 file\r\n"
 			+ "--XX\r\nContent-Type: application/octet-stream; name=\"a.bin\"\r\nContent-Transfer-Encoding: base64\r\nContent-Disposition: attachment; filename=\"a.bin\"\r\n\r\nAAECAw==\r\n--XX--\r\n.\r\n";
@@ -26,7 +26,7 @@ namespace com.ZensaRo.MailCheckIt.Tests
 		public void SetUp()
 		{
 			TestEnv.Fresh();
-			log = TestEnv.Dir + "LOGS/delete_" + DateTime.Today.ToString("yyyyMMdd") + ".log";
+			log = TestEnv.TodaysLogPath;
 		}
 
 		[TearDown]

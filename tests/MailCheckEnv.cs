@@ -93,11 +93,16 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			File.WriteAllBytes(files[files.Length - 1], mail);
 		}
 
+		/// <summary>The delete log POP3Manager writes today.</summary>
+		internal static string TodaysLogPath { get { return Dir + "LOGS/delete_" + DateTime.Today.ToString("yyyyMMdd") + ".log"; } }
+
 		internal static string TodaysLog()
 		{
-			string path = Dir + "LOGS/delete_" + DateTime.Today.ToString("yyyyMMdd") + ".log";
-			return File.Exists(path) ? File.ReadAllText(path, Encoding.Default) : "";
+			return File.Exists(TodaysLogPath) ? File.ReadAllText(TodaysLogPath, Encoding.Default) : "";
 		}
+
+		/// <summary>A header value as an ISO-2022-JP encoded word.</summary>
+		internal static string Jis(string s) { return "=?ISO-2022-JP?B?" + Convert.ToBase64String(Encoding.GetEncoding("iso-2022-jp").GetBytes(s)) + "?="; }
 
 		/// <summary>Runs the message loop until done() or the seconds pass.</summary>
 		internal static bool WaitFor(double seconds, Func<bool> done)

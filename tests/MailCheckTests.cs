@@ -17,7 +17,6 @@ namespace com.ZensaRo.MailCheckIt.Tests
 		[SetUp]
 		public void SetUp() { TestEnv.Fresh(); }
 
-		static string Jis(string s) { return "=?ISO-2022-JP?B?" + Convert.ToBase64String(Encoding.GetEncoding("iso-2022-jp").GetBytes(s)) + "?="; }
 
 		static ArrayList Column(NotifyDialog popup, int column)
 		{
@@ -65,7 +64,7 @@ namespace com.ZensaRo.MailCheckIt.Tests
 				aliceFilters.NotNotifyFilterList.Add(TestEnv.Group("list", 0, TestEnv.Rule("Subject", "[list]", 4, false, false, false)));
 				TestEnv.SaveAccounts(new Account[] { apop, plain, bad, closed },
 					new MailFilterManager[] { bobFilters, aliceFilters, new MailFilterManager(), new MailFilterManager() });
-				TestEnv.DeliverBytes(server, "bob", Encoding.GetEncoding("iso-2022-jp").GetBytes("From: boss@example.com\r\nSubject: " + Jis("会議のお知らせ")
+				TestEnv.DeliverBytes(server, "bob", Encoding.GetEncoding("iso-2022-jp").GetBytes("From: boss@example.com\r\nSubject: " + TestEnv.Jis("会議のお知らせ")
 					+ "\r\nContent-Type: text/plain; charset=ISO-2022-JP\r\nContent-Transfer-Encoding: 7bit\r\n\r\n明日は十時から会議です\r\n"));
 				server.Deliver("bob", "From: x@spam.example", "Subject: buy now", "", "cheap pills");
 				server.Deliver("bob", "From: friend@example.com", "Subject: hello", "", "hi");
@@ -169,14 +168,14 @@ namespace com.ZensaRo.MailCheckIt.Tests
 				MailFilterManager filters = new MailFilterManager();
 				filters.DeleteFilterList.Add(TestEnv.Group("spam", 0, TestEnv.Rule("Subject", "spam", 0, false, false, false)));
 				TestEnv.SaveAccounts(new Account[] { plain }, new MailFilterManager[] { filters });
-				server.Deliver("alice", "From: x@spam.example", "Subject: " + Jis("迷惑 spam"), "Content-Type: text/plain; charset=ISO-2022-JP", "", "cheap pills");
+				server.Deliver("alice", "From: x@spam.example", "Subject: " + TestEnv.Jis("迷惑 spam"), "Content-Type: text/plain; charset=ISO-2022-JP", "", "cheap pills");
 				MainForm form;
 				TestEnv.Start(out form);
 				try {
 					Assert.IsFalse(((MenuItem)TestEnv.Get(form, "mailerMenuItem")).Enabled);
 					TestEnv.Click(form, "checkMenuItem");
 					TestEnv.Click(form, "logMenuItem");
-					string cmd = TestEnv.Dir + "LogViewer.exe\0" + TestEnv.Dir + "LOGS/delete_" + DateTime.Today.ToString("yyyyMMdd") + ".log\0";
+					string cmd = TestEnv.Dir + "LogViewer.exe\0" + TestEnv.TodaysLogPath + "\0";
 					Process viewer = null;
 					TestEnv.WaitFor(10, delegate { return (viewer = Array.Find(Process.GetProcesses(), p => TestEnv.CommandLine(p).EndsWith(cmd))) != null; });
 					Assert.IsNotNull(viewer, "LogViewer with today's log");
@@ -186,7 +185,7 @@ namespace com.ZensaRo.MailCheckIt.Tests
 				// The viewer shows the log as the check wrote it.
 				LogViewer.MainForm view = new LogViewer.MainForm();
 				view.Show();
-				((OpenFileDialog)TestEnv.Get(view, "openFileDialog1")).FileName = TestEnv.Dir + "LOGS/delete_" + DateTime.Today.ToString("yyyyMMdd") + ".log";
+				((OpenFileDialog)TestEnv.Get(view, "openFileDialog1")).FileName = TestEnv.TodaysLogPath;
 				TestEnv.Call(view, "DoOpenProc");
 				ListViewItem item = ((ListView)TestEnv.Get(view, "listView1")).Items[0];
 				Assert.AreEqual("plain|迷惑 spam|x@spam.example", item.Text + "|" + item.SubItems[2].Text + "|" + item.SubItems[3].Text);
