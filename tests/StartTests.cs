@@ -54,8 +54,9 @@ namespace com.ZensaRo.MailCheckIt.Tests
 
 			WriteTrialRecord(DateTime.Today.AddDays(-8));
 			form = new MainForm();
-			string boxes = TestEnv.AnswerBoxes(DialogResult.OK, delegate { try { form.Show(); } catch (ObjectDisposedException) {} });
-			StringAssert.Contains("起動制限日数を超えました", boxes);
+			// The box is left open as long as a reader would, past the check timer's first interval.
+			string boxes = TestEnv.AnswerBoxes(DialogResult.OK, delegate { try { form.Show(); } catch (ObjectDisposedException) {} }, 500);
+			Assert.AreEqual("起動制限日数を超えました。\nライセンスを購入して下さい。", boxes);
 			Assert.IsTrue(form.IsDisposed);
 			Assert.AreEqual((int.Parse(DateTime.Today.AddDays(-8).ToString("yyyyMMdd")) * 24).ToString(), ReadTrialRecord());
 		}
@@ -67,10 +68,7 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			w.AddResource("width", "400");
 			w.Close();
 			MainForm form = new MainForm();
-			// The refused form stays alive; its designer-enabled check timer is kept from firing
-			// into the null settings while the box is open.
-			((Timer)TestEnv.Get(form, "checkTimer")).Stop();
-			StringAssert.Contains("起動制限日数を超えました", TestEnv.AnswerBoxes(DialogResult.OK, delegate { form.Show(); }));
+			Assert.AreEqual("起動制限日数を超えました。\nライセンスを購入して下さい。", TestEnv.AnswerBoxes(DialogResult.OK, delegate { form.Show(); }, 500));
 			Assert.IsNull(TestEnv.Get(form, "settingList"));
 			TestEnv.Click(form, "exitMenuItem");
 		}

@@ -42,11 +42,11 @@ namespace com.ZensaRo.MailCheckIt.Tests
 		/// Runs action; every message box it opens is answered with the given result and its
 		/// text is returned (boxes joined by "|").
 		/// </summary>
-		internal static string AnswerBoxes(DialogResult answer, Action action)
+		internal static string AnswerBoxes(DialogResult answer, Action action, int afterMs = 50)
 		{
 			string texts = "";
 			Timer timer = new Timer();
-			timer.Interval = 50;
+			timer.Interval = afterMs;
 			timer.Tick += delegate {
 				foreach (Form f in Application.OpenForms) {
 					if (f.GetType().Name == "MessageBoxForm" && f.Visible) {

@@ -216,7 +216,7 @@ namespace com.ZensaRo.MailCheckIt
 			// 
 			// checkTimer
 			// 
-			this.checkTimer.Enabled = true;
+			this.checkTimer.Enabled = false;
 			this.checkTimer.Tick += new System.EventHandler(this.checkTimer_Tick);
 			// 
 			// popupTimer
