@@ -203,6 +203,21 @@ namespace com.ZensaRo.MailCheckIt.Tests
 		}
 
 		[Test]
+		public void RowsMarkCopiedSendersAndShowDatesInTheLocalTimeOfTheirDay()
+		{
+			WriteLog("bob", false, "From: \r\nCc: b@example.com\r\nDate: Wed, 1 Jul 2026 12:00:00 +0000\r\nSubject: summer\r\n\r\nbody\r\n.\r\n");
+			string boxes = null, date = null;
+			TestEnv.InZone("Europe/Berlin", delegate {
+				boxes = TestEnv.AnswerBoxes(DialogResult.OK, delegate { view = Open(log); });
+				date = List(view).Items.Count > 0 ? List(view).Items[0].SubItems[4].Text : "";
+			});
+			Assert.AreEqual("", boxes);
+			Assert.AreEqual("bob,　,summer,* ", Rows(view));
+			// Summer time in Berlin is +0200.
+			Assert.AreEqual("2026/07/01 14:00:00", date);
+		}
+
+		[Test]
 		public void SelectAllCopyAndExitKeepWhatTheUserDid()
 		{
 			WriteLog("bob", false, JisMail);

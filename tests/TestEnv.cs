@@ -61,6 +61,21 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			return texts;
 		}
 
+		/// <summary>Runs action with the local time zone set to zone (Mono keeps the zone it read first).</summary>
+		internal static void InZone(string zone, Action action)
+		{
+			string old = Environment.GetEnvironmentVariable("TZ");
+			SetZone(zone);
+			try { action(); } finally { SetZone(old); }
+		}
+
+		static void SetZone(string zone)
+		{
+			Environment.SetEnvironmentVariable("TZ", zone);
+			TimeZoneInfo.ClearCachedData();
+			typeof(TimeZone).GetField("currentTimeZone", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		}
+
 		static string BoxText(Form box)
 		{
 			return (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);

@@ -87,7 +87,7 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 				subObj=mail.HeaderHash["CC"];
 				// A Cc header always marks the sender, but the prefix is only added if the To
 				// check has not already added it.
-				if(subObj!=null && subSt.Substring(0,multiSt.Length)!=multiSt)
+				if(subObj!=null && !subSt.StartsWith(multiSt))
 					{
 						subSt=multiSt+subSt;
 					}
@@ -290,7 +290,7 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 																	result=GetDateString(year,month,day,hour,minute,secondSt,-8,0);
 																	break;
 																case "I":
-																	result=GetDateString(year,month,day,hour,minute,secondSt,-8,0);
+																	result=GetDateString(year,month,day,hour,minute,secondSt,-9,0);
 																	break;
 																case "K":
 																	result=GetDateString(year,month,day,hour,minute,secondSt,-10,0);
@@ -349,15 +349,21 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 															// "+0930" gives 930, which splits into 9 and 30.
 															// "-0530" gives -530, which splits into -5 and -30,
 															// because integer division and remainder keep the
-															// sign.
-															int number=int.Parse(dateStAr[5+index].Replace("(","").Replace(")",""));
+															// sign. A zone name not known here leaves the time as
+															// written.
+															int number;
+															if(!int.TryParse(dateStAr[5+index].Replace("(","").Replace(")",""),out number))
+																{
+																	return yearSt+"/"+monthSt+"/"+dataSt2+" "+dateStAr[4+index];
+																}
 															int spanh=number/100;
 															int spanm=number%100;
 															result=GetDateString(year,month,day,hour,minute,secondSt,spanh,spanm);
 														}
 													// A converted value is returned here. Only the paths
 													// with no zone token or a failed time parse reach
-													// the plain format below.
+													// the plain format below (an unknown zone name returns
+													// it above).
 													return result;
 												}
 											else
@@ -403,7 +409,8 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 				{
 					int dayOffset=0;
 					TimeZone zone=System.TimeZone.CurrentTimeZone;
-					TimeSpan offset=zone.GetUtcOffset(new System.DateTime());
+					// The local offset is the one in force on the mail's day, daylight saving included.
+					TimeSpan offset=zone.GetUtcOffset(new System.DateTime(year,month,day));
 					int offsetH=offset.Hours;
 					int offsetM=offset.Minutes;
 					if(offsetH!=spanH || offsetM!=spanM)
@@ -412,8 +419,8 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 							// +0900 with a local offset of 0, the hour becomes 1.
 							hour+=offsetH-spanH;
 							minute+=offsetM-spanM;
-							// The minute shift is at most one carry each way, because both minute
-							// offsets lie within an hour.
+							// The minute shift can carry more than one hour either way, because the
+							// two minute offsets can differ by up to 118 minutes.
 							if(minute>59)
 								{
 									int tmpH=minute/60;
@@ -422,8 +429,9 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 								}
 							else if(minute<0)
 								{
-									hour--;
-									minute+=60;
+									int tmpH=(59-minute)/60;
+									hour-=tmpH;
+									minute+=tmpH*60;
 								}
 							// Only one day can be crossed, so dayOffset is either -1 or +1.
 							if(hour>=24)

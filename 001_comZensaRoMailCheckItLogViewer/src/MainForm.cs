@@ -757,9 +757,10 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 					sb.Append(readLine + "\r\n");
 				}
 				listView1.Items.Clear();
-				// The direction resets on reload, but sortedColumIndex is kept. A click on the
-				// same column after a reload therefore toggles to descending first.
+				// The direction resets on reload, in the comparer too, but sortedColumIndex is
+				// kept. A click on the same column after a reload therefore toggles to descending.
 				columAscending = true;
+				listViewColumComparer.IsAscending = true;
 				DoMailSplit(sb.ToString());
 				processDialog.ProcessValue = 50;
 				richTextBox1.SelectionLength = 0;
