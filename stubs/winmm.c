@@ -6,7 +6,7 @@
  */
 #include <stdio.h>
 
-long PlaySound(const char *name, long module, long flags)
+int PlaySound(const char *name, void *module, unsigned int flags)
 {
 	fprintf(stderr, "PlaySound: %s\n", name ? name : "(null)");
 	return 1;

@@ -119,8 +119,9 @@ namespace com.ZensaRo.MailCheckIt.Tests
 				Account plain = server.AddUser("plain", "alice", "secret1", false);
 				plain.IsDeleteLog = true;
 				TestEnv.SaveAccounts(new Account[] { plain }, new MailFilterManager[] { new MailFilterManager() });
+				// Only b-two has a Message-ID: the others are told by their whole header.
 				foreach (string s in new string[] { "b-two", "a-one", "c-three" })
-					server.Deliver("alice", "From: f@example.com", "Subject: " + s, "Message-ID: <" + s + "@t>", "", "body of " + s);
+					server.Deliver("alice", "From: f@example.com", "Subject: " + s, s == "b-two" ? "Message-ID: <b-two@t>" : "X-Mailer: t", "", "body of " + s);
 				TestEnv.Settings("NotifyedMailNotNotify=True", "AutoHidePopup=True", "AutoHidePopupSec=1");
 				MainForm form;
 				TestEnv.Start(out form);
@@ -146,13 +147,15 @@ namespace com.ZensaRo.MailCheckIt.Tests
 					TestEnv.Click(popup, "okButton");
 					Assert.IsFalse(popup.Visible);
 
-					// 今すぐチェック from the popup: the marked mail is deleted and logged, the others were already shown.
+					// 今すぐチェック from the popup: the marked mail is deleted and logged, the others were already
+					// shown, and a new mail without a Message-ID is neither of them.
+					server.Deliver("alice", "From: f@example.com", "Subject: d-new", "X-Mailer: t", "", "new");
 					TestEnv.Click(form, "confirmMenuItem");
 					TestEnv.Click(popup, "checkMenuItem");
-					Assert.AreEqual(2, server.Count("alice"));
+					Assert.AreEqual(3, server.Count("alice"));
 					StringAssert.Contains(" Deleted (削除予約) -----\nFrom: f@example.com\r\nSubject: a-one\r\n", TestEnv.TodaysLog());
-					Assert.AreEqual("2通|0通|1通", popup.notifyCountLabel.Text + "|" + popup.notNotifyCountLabel.Text + "|" + popup.deleteCountLabel.Text);
-					Assert.AreEqual("既通知|既通知", Select(popup, "b-two").SubItems[2].Text + "|" + Select(popup, "c-three").SubItems[2].Text);
+					Assert.AreEqual("3通|0通|1通", popup.notifyCountLabel.Text + "|" + popup.notNotifyCountLabel.Text + "|" + popup.deleteCountLabel.Text);
+					Assert.AreEqual("既通知|既通知|通知", Select(popup, "b-two").SubItems[2].Text + "|" + Select(popup, "c-three").SubItems[2].Text + "|" + Select(popup, "d-new").SubItems[2].Text);
 					Assert.IsTrue(popup.Visible);
 					Assert.IsTrue(TestEnv.WaitFor(3, delegate { return !popup.Visible; }), "AutoHidePopup");
 				} finally { TestEnv.Exit(form); }

@@ -86,7 +86,12 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			f.NotNotifyFilterList.Add(g);
 			MailListDialog d = Open(new Account[] { a }, new ArrayList(new object[] { f }));
 
+			// The window is changed only from its own thread.
+			string threads = "";
+			Thread ui = Thread.CurrentThread;
+			d.CursorChanged += delegate { threads += Thread.CurrentThread == ui ? "ui " : "other "; };
 			TestEnv.Click(d, "connectButton");
+			Assert.AreEqual("ui ui ", threads);
 			Assert.AreEqual("切断(&C)", Button(d));
 			CollectionAssert.AreEqual(new string[] { "Invoice December", "Meeting tomorrow", "会議の議事録" }, Subjects(d));
 			foreach (ListViewItem i in List(d).Items)
@@ -140,6 +145,12 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			Assert.AreEqual("接続(&C)", Button(d));
 			Assert.AreEqual(0, List(d).Items.Count);
 			Assert.AreEqual(2, server.Count("taro"));
+
+			// 切断 after the server dropped the session: QUIT fails, and the dialog is disconnected all the same.
+			TestEnv.Click(d, "connectButton");
+			((System.Net.Sockets.TcpClient)TestEnv.Get(TestEnv.Get(d, "pop3Manager"), "tcpClient")).Close();
+			TestEnv.Click(d, "connectButton");
+			Assert.AreEqual("接続(&C)", Button(d));
 			TestEnv.Click(d, "okButton");
 		}
 

@@ -34,6 +34,7 @@ namespace com.ZensaRo.MailCheckIt.Tests
 				{ "Subject", "World", 4, false, false, false, false }, { "From", "@example.com>", 5, false, false, false, true },
 				{ "From", "Alice", 5, false, false, false, false }, { "Subject", "^H.*d$", 0, false, true, false, true },
 				{ "Subject", "^W", 0, false, true, false, false }, { "Subject", "^W", 1, false, true, false, true },
+				{ "Subject", "^hello\\sw", 0, true, true, false, true },
 				{ "X-Spam", "", 0, false, false, true, true }, { "Subject", "", 0, false, false, true, false },
 				{ "X-Spam", "a", 1, false, false, false, false },
 				{ BODY, "本文", 0, false, false, false, true }, { BODY, "BODY", 0, false, false, false, false },
@@ -63,6 +64,24 @@ namespace com.ZensaRo.MailCheckIt.Tests
 				}
 				Assert.AreEqual(code, code.Split(':')[0] + ":" + got);
 			}
+		}
+
+		[Test]
+		public void ListRowsMarkCopiedSendersAndShowDatesInTheLocalTimeOfTheirDay()
+		{
+			string rows = "";
+			TestEnv.InZone("Europe/Berlin", delegate {
+				foreach (string head in new string[] { "From: \r\nCc: b@example.com\r\nDate: Wed, 1 Jul 2026 12:00:00 +0000\r\n", "From: a@example.com\r\nDate: Mon, 14 Dec 2026 12:00:00 +0000\r\n" }) {
+					MailInfo mail = new MailInfo();
+					mail.MailInfoHash = MailDecodeManager.DoParseHeader(head + "\r\n");
+					mail.MailLength = "1";
+					MailListViewItem item = new MailListViewItem();
+					item.MailInfo = mail;
+					rows += item.SubItems[3].Text + "," + item.SubItems[4].Text + "|";
+				}
+			});
+			// Summer time in Berlin is +0200, winter time +0100.
+			Assert.AreEqual("* ,2026/07/01 14:00:00|a@example.com,2026/12/14 13:00:00|", rows);
 		}
 
 		static byte[] Mail(string id, string head, Encoding enc, string body)

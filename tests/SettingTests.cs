@@ -35,8 +35,8 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			else if (c is TabControl) ((TabControl)c).SelectedIndex = (int)value;
 			else if (c is ComboBox && value is int) ((ComboBox)c).SelectedIndex = (int)value;
 			else {
-				// Typing into a list box's text leaves no item selected.
-				if (c is ComboBox) ((ComboBox)c).SelectedIndex = -1;
+				// A key typed into a list box's text leaves no item selected, with no change event.
+				if (c is ComboBox) Call(Get(c, "textbox_ctrl"), "OnKeyPress", new KeyPressEventArgs(((string)value)[0]));
 				((Control)c).Text = (string)value;
 			}
 		}
@@ -279,6 +279,8 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			Account acc = am.GetAccount(0);
 			Assert.AreEqual("ホーム 127.0.0.1 1110 True alice secret True True True " + wav,
 				string.Join(" ", new object[] { acc.DisplayName, acc.ServerName, acc.Port, acc.IsAPOP, acc.User, acc.Password, acc.IsDeleteLog, acc.IsDeleteLogHeaderOnly, acc.IsSoundPlay, acc.SoundFilePath }));
+			// The password is not written as it is typed.
+			Assert.AreNotEqual("secret", TestEnv.ReadResources("ACCOUNT/Account0/setting.resources")["Password"]);
 			Assert.AreEqual("上司 True 11: True X-Boss yes 0 False, True Subject urgent 0 True, False ※メール本文※  0 False" +
 				" |  | Spam True 0: True ※メール本文※ cas+ino 0 True, False ※メール本文※  0 False, False ※メール本文※  0 False", Describe(am.GetMailFilterManager(0)));
 			StringAssert.Contains("<Header>X-Boss</Header>", File.ReadAllText(TestEnv.Dir + "ExtHeader.xml"));
@@ -397,7 +399,15 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			File.WriteAllText(TestEnv.Dir + "ExtHeader.xml", "<?xml version=\"1.0\"?><ExtendHeaders><Header>X-Old</Header><Header>X-Keep</Header></ExtendHeaders>");
 			MailFilterManager m = new MailFilterManager();
 			m.NotifyFilterList.Add(TestEnv.Group("Boss", "From", "boss@"));
+			// A group ticked off and then cancelled stays as it was.
 			FilterSettingDialog fd = new FilterSettingDialog();
+			fd.MailFilterManager = m;
+			fd.Show();
+			((ListView)TestEnv.Get(fd, "notifyListView")).Items[0].Checked = false;
+			TestEnv.Click(fd, "cancelButton");
+			fd.Dispose();
+			Assert.IsTrue(((MailFilterGroup)m.NotifyFilterList[0]).IsUse);
+			fd = new FilterSettingDialog();
 			fd.MailFilterManager = m;
 			fd.Show();
 			string seen = "";
@@ -414,7 +424,8 @@ namespace com.ZensaRo.MailCheckIt.Tests
 					TestEnv.Set(i, "valueTextBoxA", "x");
 					TestEnv.Set(i, "conditionComboBoxA", 2);
 					seen += ok();
-					TestEnv.Set(i, "nameComboBoxA", 1);
+					// A header name typed over the body entry is a header: the refusal is the regex one.
+					TestEnv.Set(i, "nameComboBoxA", "X-Typed");
 					TestEnv.Set(i, "conditionComboBoxA", 2);
 					TestEnv.Set(i, "regexCheckBoxA", true);
 					seen += ok();

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Resources;
+using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
@@ -88,11 +89,10 @@ namespace com.ZensaRo.MailCheckIt
                         {
                             value = "";
                         }
-                        else
+                        else if (id.Key.Equals("SoundFilePath"))
                         {
                             // Reverses the separator doubling done when SoundFilePath is written;
-                            // every value goes through it, so any string holding a real double
-                            // separator is also collapsed.
+                            // the other values are stored as they are.
                             value = value.Replace(Path.DirectorySeparatorChar.ToString() + Path.DirectorySeparatorChar, Path.DirectorySeparatorChar.ToString());
                         }
                         info.Add(id.Key, value);
@@ -110,6 +110,15 @@ namespace com.ZensaRo.MailCheckIt
                     account.IsAPOP              = (info["IsAPOP"].ToString().Equals(bool.TrueString) == true ? true : false);
                     account.User                = info["User"].ToString();
                     account.Password            = info["Password"].ToString();
+                    try
+                    {
+                        // The password is stored encrypted for this user (see DoAccountWrite).
+                        account.Password = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(account.Password), null, DataProtectionScope.CurrentUser));
+                    }
+                    catch (Exception)
+                    {
+                        // A file written before that holds the password itself.
+                    }
                     account.IsDeleteLog         = (info["IsDeleteLog"].ToString().Equals(bool.TrueString) == true ? true : false);
                     account.IsDeleteLogHeaderOnly   = (info["IsDeleteLogHeaderOnly"].ToString().Equals(bool.TrueString) == true ? true : false);
                     account.IsSoundPlay         = (info["IsSoundPlay"].ToString().Equals(bool.TrueString) == true ? true : false);
@@ -197,7 +206,8 @@ namespace com.ZensaRo.MailCheckIt
                 rw.AddResource("Port",                  account.Port);
                 rw.AddResource("IsAPOP",                account.IsAPOP.ToString());
                 rw.AddResource("User",                  account.User);
-                rw.AddResource("Password",              account.Password);
+                // Encrypted for the current user, so the file does not reveal it.
+                rw.AddResource("Password",              Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(account.Password), null, DataProtectionScope.CurrentUser)));
                 rw.AddResource("IsDeleteLog",           account.IsDeleteLog.ToString());
                 rw.AddResource("IsDeleteLogHeaderOnly", account.IsDeleteLogHeaderOnly.ToString());
                 // Passes the bool itself rather than its string; the reader calls ToString on the

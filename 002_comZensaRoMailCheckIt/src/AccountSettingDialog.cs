@@ -168,9 +168,9 @@ namespace com.ZensaRo.MailCheckIt
 				return;
 			}
 			try {
-				// The parse only proves the text is a whole number; negative values or values
-				// above the valid port range still pass, and Port is saved as the original text.
-				int.Parse(this.portTextBox.Text);
+				// The parse proves the text is a port number from 0 to 65535; values outside that
+				// range get the same message. Port is saved as the original text.
+				ushort.Parse(this.portTextBox.Text);
 			} catch (Exception) {
 				MessageBox.Show(this, "POP3サーバのポートに半角数字以外の文字が使用されています。", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				this.tabControl.SelectedIndex = 0;
@@ -193,8 +193,8 @@ namespace com.ZensaRo.MailCheckIt
 			// still be saved while the option is off.
 			if (this.soundCheckBox.Checked) {
 				if (this.soundPathTextBox.Text.Length > 0) {
-					FileInfo f = new FileInfo(this.soundPathTextBox.Text);
-					if (!f.Exists) {
+					// File.Exists is false, rather than throwing, for text that is no path at all.
+					if (!File.Exists(this.soundPathTextBox.Text)) {
 						MessageBox.Show(this, "サウンドファイルのパスが不正です。", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 						this.tabControl.SelectedIndex = 1;
 						this.soundPathTextBox.Focus();
@@ -272,8 +272,7 @@ namespace com.ZensaRo.MailCheckIt
 		/// </summary>
 		private void soundPlayButton_Click(object sender, EventArgs e) {
 			if (this.soundPathTextBox.Text.Length > 0) {
-				FileInfo f = new FileInfo(this.soundPathTextBox.Text);
-				if (!f.Exists) {
+				if (!File.Exists(this.soundPathTextBox.Text)) {
 					MessageBox.Show(this, "サウンドファイルのパスが不正です。", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					return;
 				}

@@ -490,8 +490,9 @@ namespace com.ZensaRo.MailCheckIt
 			conditionComboBoxA.SelectedIndex = 0;
 			conditionComboBoxB.SelectedIndex = 0;
 			conditionComboBoxC.SelectedIndex = 0;
-			// These copies track the selection, so validation still works when the box holds typed
-			// text. The item counts record the built-in size before any added names arrive.
+			// These copies track the last selection; typed text leaves them as they were, so the
+			// checks read SelectedIndex. The item counts record the built-in size before any added
+			// names arrive.
 			nameComboSelectedIndexA = 0;
 			nameComboSelectedIndexB = 0;
 			nameComboSelectedIndexC = 0;
@@ -1062,9 +1063,10 @@ namespace com.ZensaRo.MailCheckIt
 				return;
 			}
 
-			// The tracked index is used rather than SelectedIndex. A typed header name gives
-			// SelectedIndex -1, but the last selection is still remembered here.
-			if (nameComboSelectedIndexA == 0)
+			// SelectedIndex is used rather than the tracked index. A typed header name gives
+			// SelectedIndex -1 without a change event, so the tracked index still holds the last
+			// selection, which may be the body.
+			if (nameComboBoxA.SelectedIndex == 0)
 			{
 				switch (conditionComboBoxA.SelectedIndex)
 				{
@@ -1123,7 +1125,7 @@ namespace com.ZensaRo.MailCheckIt
 					return;
 				}
 			
-				if (nameComboSelectedIndexB == 0)
+				if (nameComboBoxB.SelectedIndex == 0)
 				{
 					switch (conditionComboBoxB.SelectedIndex)
 					{
@@ -1177,7 +1179,7 @@ namespace com.ZensaRo.MailCheckIt
 					return;
 				}
 			
-				if (nameComboSelectedIndexC == 0)
+				if (nameComboBoxC.SelectedIndex == 0)
 				{
 					switch (conditionComboBoxC.SelectedIndex)
 					{
@@ -1255,9 +1257,9 @@ namespace com.ZensaRo.MailCheckIt
 			if (e.KeyCode == Keys.Delete)
 			{
 				// Only names at or past the built-in count can be deleted. With the 25
-				// HEADER_NAMES entries, index 25 and above qualify, and Delete on a built-in
-				// header does nothing.
-				if ((nameComboSelectedIndexA > nameComboItemCountA - 1))
+				// HEADER_NAMES entries, index 25 and above qualify. Delete on a built-in header,
+				// or in text typed over a selected name, is left to the text.
+				if ((nameComboBoxA.SelectedIndex > nameComboItemCountA - 1))
 				{
 					// The name is removed from the shared list before its item is removed. This
 					// keeps the index pointing at the same item; after RemoveAt it would point at
@@ -1375,7 +1377,7 @@ namespace com.ZensaRo.MailCheckIt
 		{
 			if (e.KeyCode == Keys.Delete)
 			{
-				if ((nameComboSelectedIndexB > nameComboItemCountB - 1))
+				if ((nameComboBoxB.SelectedIndex > nameComboItemCountB - 1))
 				{
 					extendHeaderNameList.Remove(nameComboBoxB.Items[nameComboSelectedIndexB]);
 					nameComboBoxB.Items.RemoveAt(nameComboSelectedIndexB);
@@ -1500,7 +1502,7 @@ namespace com.ZensaRo.MailCheckIt
 		{
 			if (e.KeyCode == Keys.Delete)
 			{
-				if ((nameComboSelectedIndexC > nameComboItemCountC - 1))
+				if ((nameComboBoxC.SelectedIndex > nameComboItemCountC - 1))
 				{
 					extendHeaderNameList.Remove(nameComboBoxC.Items[nameComboSelectedIndexC]);
 					nameComboBoxC.Items.RemoveAt(nameComboSelectedIndexC);

@@ -701,16 +701,16 @@ namespace com.ZensaRo.MailCheckIt
 		{
 			// 着信通知ありメールフィルタ
 			notifyListView.ListViewItemSorter = listViewColumComparer;
-			// ArrayList.Clone copies only the list, not the MailFilterGroup objects in it. Each
-			// list item therefore holds the same group object as the manager, so edits and check
-			// toggles in this dialog change those groups directly, before OK is pressed.
+			// ArrayList.Clone copies only the list, so each list item gets a copy of its
+			// MailFilterGroup. Edits and check toggles change the copies, which reach the
+			// manager only when OK is pressed.
 			ArrayList cloneFilterList = (ArrayList)mailFilterManager.NotifyFilterList.Clone();
 			// The loop bound reads the manager's list while the body indexes the clone. Both have
 			// the same count because the clone was taken just above.
 			for (int i=0;i<mailFilterManager.NotifyFilterList.Count;i++)
 			{
 				FilterGroupListViewItem item = new FilterGroupListViewItem();
-				item.MailFilterGroup = (MailFilterGroup)cloneFilterList[i];
+				item.MailFilterGroup = ((MailFilterGroup)cloneFilterList[i]).Clone();
 				notifyListView.Items.Add(item);
 			}
 
@@ -720,7 +720,7 @@ namespace com.ZensaRo.MailCheckIt
 			for (int i=0;i<cloneFilterList2.Count;i++)
 			{
 				FilterGroupListViewItem item = new FilterGroupListViewItem();
-				item.MailFilterGroup = (MailFilterGroup)cloneFilterList2[i];
+				item.MailFilterGroup = ((MailFilterGroup)cloneFilterList2[i]).Clone();
 				notNotifyListView.Items.Add(item);
 			}
 
@@ -730,7 +730,7 @@ namespace com.ZensaRo.MailCheckIt
 			for (int i=0;i<cloneFilterList3.Count;i++)
 			{
 				FilterGroupListViewItem item = new FilterGroupListViewItem();
-				item.MailFilterGroup = (MailFilterGroup)cloneFilterList3[i];
+				item.MailFilterGroup = ((MailFilterGroup)cloneFilterList3[i]).Clone();
 				delListView.Items.Add(item);
 			}
 		}
@@ -896,8 +896,8 @@ namespace com.ZensaRo.MailCheckIt
 			dialog.IsInitProc = false;
 			dialog.Combination = group.Combination;
 			dialog.ShowDialog(this);
-			// On OK, the existing group object is updated in place, so the manager's copy changes
-			// too.
+			// On OK, the item's group object is updated in place; the manager gets it with this
+			// dialog's OK.
 			if (dialog.IsOKButtonClicked)
 			{
 				// フィルタ名

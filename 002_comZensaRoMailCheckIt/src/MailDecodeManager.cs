@@ -1061,9 +1061,14 @@ namespace com.ZensaRo.MailCheckIt
 
 					// End tag
 
+					// A boundary line that ends the text has no line break after it.
 					boundaryNextEnterPos = contentSt.IndexOf( "\r\n", tmpPos );
+					if( boundaryNextEnterPos < 0 )
+					{
+						boundaryNextEnterPos = contentSt.Length;
+					}
 					string tmpSt = contentSt.Substring( tmpLastPos, boundaryNextEnterPos - tmpLastPos );
-					if( tmpSt == boundarySt + "--" )
+					if( tmpSt == "--" + boundarySt + "--" )
 					{
 						tmpPos = boundaryNextEnterPos;
 						mp.Footer = contentSt.Substring( tmpLastPos, boundaryNextEnterPos - tmpLastPos );

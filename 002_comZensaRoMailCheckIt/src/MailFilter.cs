@@ -77,5 +77,10 @@ namespace com.ZensaRo.MailCheckIt
 			get { return isRegex; }
 			set { isRegex = value; }
 		}
+
+		internal MailFilter Clone()
+		{
+			return (MailFilter)MemberwiseClone();
+		}
 	}
 }

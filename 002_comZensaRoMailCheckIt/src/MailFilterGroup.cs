@@ -55,5 +55,19 @@ namespace com.ZensaRo.MailCheckIt
 			get { return combination; }
 			set { combination = value; }
 		}
+
+		/// <summary>
+		/// A copy with copies of its filters, to be edited without touching this group.
+		/// </summary>
+		internal MailFilterGroup Clone()
+		{
+			MailFilterGroup group = (MailFilterGroup)MemberwiseClone();
+			group.filterList = new ArrayList();
+			foreach (MailFilter filter in filterList)
+			{
+				group.filterList.Add(filter.Clone());
+			}
+			return group;
+		}
 	}
 }

@@ -547,10 +547,11 @@ namespace com.ZensaRo.MailCheckIt
 			if (result != DialogResult.Yes){
 				return;
 			}
-			System.Threading.Thread thread = new System.Threading.Thread(new System.Threading.ThreadStart(DoDelete));
-			thread.Start();
-			// The worker is started before ShowDialog. ShowDialog blocks until DoDelete closes or
-			// hides processDialog, so every path in DoDelete must end the dialog.
+			// DoDelete runs from the modal dialog's message loop, on this thread, once the dialog is
+			// shown (on a worker it changed the list from another thread, and could close the
+			// dialog before it was shown). ShowDialog blocks until DoDelete closes processDialog,
+			// so every path in DoDelete must end the dialog.
+			this.BeginInvoke(new MethodInvoker(DoDelete));
 			processDialog.ShowDialog(this);
 		}
 
@@ -572,8 +573,7 @@ namespace com.ZensaRo.MailCheckIt
 				pop3Manager.DoDisConnect();
 				this.DoChange4Connect(false);
 				// This path returns before the later try, so its finally does not run. The dialog
-				// is closed (as the finally does; Hide from this thread hangs under Mono) and the
-				// cursor reset here by hand.
+				// is closed (as the finally does) and the cursor reset here by hand.
 				this.processDialog.Close();
 				this.Cursor = Cursors.Default;
 				Clear();
@@ -654,8 +654,8 @@ namespace com.ZensaRo.MailCheckIt
 		/// 処理中ウィンドウを表示してメール一覧処理を開始する
 		/// </summary>
 		private void DoLaunchThread4MailList(){
-			System.Threading.Thread thread = new System.Threading.Thread(new System.Threading.ThreadStart(GetMailList));
-			thread.Start();
+			// GetMailList runs from the dialog's message loop, on this thread, as DoDelete does.
+			this.BeginInvoke(new MethodInvoker(GetMailList));
 			//プロセスィンドウ表示
 			processDialog.ShowDialog(this);
 		}
@@ -680,7 +680,9 @@ namespace com.ZensaRo.MailCheckIt
 						this.DoChange4Connect(false);
 						processDialog.ProcessValue = 100;
 					}catch(Exception){
-
+						// A session the server already dropped fails QUIT; it is closed all the same.
+						pop3Manager.DoDisConnect();
+						this.DoChange4Connect(false);
 					}
 					// Returning here still runs the outer finally, which restores the cursor and
 					// closes the process dialog.
@@ -794,7 +796,8 @@ namespace com.ZensaRo.MailCheckIt
 				this.accountComboBox.Enabled = true;
 				this.selectAllButton.Enabled = false;
 				this.mailListView.Enabled = false;
-				this.selectAllButton.Enabled = false;
+				this.detailButton.Enabled = false;
+				this.deleteButton.Enabled = false;
 
 			}
 		}

@@ -112,7 +112,7 @@ namespace com.ZensaRo.MailCheckIt {
 				if(objSt != null) {
 					// Any CC header also marks the sender, but only when the TO check has not
 					// already added the prefix.
-					if(st.Substring(0, prefix.Length) != prefix) {
+					if(!st.StartsWith(prefix)) {
 						st = prefix + st;
 					}
 				}
@@ -276,7 +276,7 @@ namespace com.ZensaRo.MailCheckIt {
 											resultSt = MailListViewItem.GetDateString(yy, mm, dd, hh, min, secondSt, -8, 0);
 											break;
 										case "I":
-											resultSt = MailListViewItem.GetDateString(yy, mm, dd, hh, min, secondSt, -8, 0);
+											resultSt = MailListViewItem.GetDateString(yy, mm, dd, hh, min, secondSt, -9, 0);
 											break;
 										case "K":
 											resultSt = MailListViewItem.GetDateString(yy, mm, dd, hh, min, secondSt, -10, 0);
@@ -330,8 +330,12 @@ namespace com.ZensaRo.MailCheckIt {
 								} else {
 									// A numeric offset such as "+0900" or "(+0900)" gives 900,
 									// which is 9 hours and 0 minutes. For "-0430", both parts keep
-									// the sign: -4 hours and -30 minutes.
-									int spanTime = int.Parse(allSa[5+offset].Replace("(", "").Replace(")", ""));
+									// the sign: -4 hours and -30 minutes. A zone name not known
+									// here leaves the time as written.
+									int spanTime;
+									if(!int.TryParse(allSa[5+offset].Replace("(", "").Replace(")", ""), out spanTime)) {
+										return ys + "/" + ms + "/" + ds + " " + allSa[4+offset];
+									}
 									int spanHH = (int)(spanTime / 100);
 									int spanMM = (int)(spanTime % 100);
 									resultSt = MailListViewItem.GetDateString(yy, mm, dd, hh, min, secondSt, spanHH, spanMM);
@@ -361,9 +365,9 @@ namespace com.ZensaRo.MailCheckIt {
 		}
 
 		/// <summary>
-		/// Shifts the sender's time to the local zone. The local offset is read for DateTime's
-		/// default value (year 1), so the current daylight saving state plays no part. For example,
-		/// 12:11 at +0900 shown in a +0000 zone becomes 03:11 on the same day.
+		/// Shifts the sender's time to the local zone. The local offset is read for the mail's own
+		/// day, so daylight saving then in force counts. For example, 12:11 at +0900 shown in a
+		/// +0000 zone becomes 03:11 on the same day.
 		/// </summary>
 		private static string GetDateString(int year, int month, int day, int hour, int minute, string secondSt, int spanH, int spanM) {
 			string yearSt = year.ToString();
@@ -372,22 +376,22 @@ namespace com.ZensaRo.MailCheckIt {
 			try {
 				int addSpan = 0;
 				TimeZone timeZone = TimeZone.CurrentTimeZone;
-				TimeSpan timeSpan = timeZone.GetUtcOffset(new DateTime());
+				TimeSpan timeSpan = timeZone.GetUtcOffset(new DateTime(year, month, day));
 				int zoneH = timeSpan.Hours, zoneM = timeSpan.Minutes;
 				if(zoneH != spanH || zoneM != spanM) {
 					hour = hour + (zoneH - spanH);
 					minute = minute + (zoneM - spanM);
 
 					// Minutes can overflow by more than an hour when offsets differ in minutes, so
-					// whole hours are carried over. Negative minutes are only brought back up by
-					// one hour's worth.
+					// whole hours are carried over, either way.
 					if(minute > 59) {
 						int span = (int)minute / 60;
 						hour = hour + span;
 						minute = minute - (span * 60);
 					} else if(minute < 0) {
-						hour = hour - 1;
-						minute = minute + 60;
+						int span = (int)(59 - minute) / 60;
+						hour = hour - span;
+						minute = minute + (span * 60);
 					}
 					
 					// Crossing midnight moves the date by one day. DateTime.AddDays handles month

@@ -62,14 +62,16 @@ namespace com.ZensaRo.MailCheckIt
 		}
 
 		/// <summary>
-		/// Resets the sort tracking to column 0 ascending but leaves the comparer's column and
-		/// direction untouched. A later click on column 0 therefore toggles to descending.
+		/// Resets the sort tracking and the comparer to column 0 ascending. A later click on
+		/// column 0 therefore toggles to descending.
 		/// </summary>
 		internal void DoClear()
 		{
 			this.mailListView.Items.Clear();
 			this.sortedColumIndex = 0;
 			this.columAscending = true;
+			this.listViewColumComparer.ColumIndex = 0;
+			this.listViewColumComparer.IsAscending = true;
 
 			this.mainMessageLabel.Text = "";
 			this.notifyLabel.Visible = false;
@@ -618,7 +620,8 @@ namespace com.ZensaRo.MailCheckIt
 		/// <summary>
 		/// MailInfo is a reference type here, because IsDoDelete is assigned through the item's
 		/// property. Nulling Header and Content therefore clears them on the objects still shown in
-		/// the list, and details opened afterwards have no header or content.
+		/// the list, and details opened afterwards have no header or content. A mail without a
+		/// Message-ID keeps its Header, by which the next check tells it from other mails.
 		/// </summary>
 		internal ArrayList GetDeleteingMailInfos()
 		{
@@ -632,7 +635,8 @@ namespace com.ZensaRo.MailCheckIt
 				{
 					MailInfo clearedMailInfo = item.MailInfo;
 
-					clearedMailInfo.Header = null;
+					if( clearedMailInfo.MailInfoHash[ "MESSAGE-ID" ] != null )
+						clearedMailInfo.Header = null;
 					clearedMailInfo.Content = null;
 
 					deletingMailInfos.Add( clearedMailInfo );
@@ -644,7 +648,7 @@ namespace com.ZensaRo.MailCheckIt
 
         /// <summary>
         /// Only NOTIFY_MAIL and NOTIFYED_MAIL rows are returned. Like the delete list, this nulls
-        /// Header and Content on the live list objects.
+        /// Header (of a mail with a Message-ID) and Content on the live list objects.
         /// </summary>
         internal ArrayList GetNofityMailInfos()
 		{
@@ -658,7 +662,8 @@ namespace com.ZensaRo.MailCheckIt
 				{
 					MailInfo clearedMailInfo = item.MailInfo;
 
-					clearedMailInfo.Header = null;
+					if( clearedMailInfo.MailInfoHash[ "MESSAGE-ID" ] != null )
+						clearedMailInfo.Header = null;
 					clearedMailInfo.Content = null;
 
 					NotifyMailInfos.Add( clearedMailInfo );

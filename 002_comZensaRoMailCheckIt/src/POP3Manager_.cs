@@ -132,8 +132,8 @@ namespace com.ZensaRo.MailCheckIt
 								// separator, e.g. parts "<a@" and "b>" give "<a@b>".
 								messageID += bufList[j].ToString();
 							}
-							// MessageID stays null when the header is missing, so two mails with
-							// no Message-ID compare equal and match each other.
+							// MessageID stays null when the header is missing; such a mail is
+							// then matched by its whole header instead.
 							mailInfo.MessageID = messageID;
 						}
 					}
@@ -162,7 +162,7 @@ namespace com.ZensaRo.MailCheckIt
 							}
 
 							//同じメールであれば
-							if(mailInfo.MessageID == delInfo.MessageID)
+							if(mailInfo.MessageID == delInfo.MessageID && (mailInfo.MessageID != null || mailInfo.Header == delInfo.Header))
 							{
 								mailInfo.FilterState = MailInfo.DELETE_MAIL;
 								mailInfo.FilterCondition = "削除予約";
@@ -229,7 +229,7 @@ namespace com.ZensaRo.MailCheckIt
 										}
 
 										//同じメールであれば
-										if(mailInfo.MessageID == checkedInfo.MessageID)
+										if(mailInfo.MessageID == checkedInfo.MessageID && (mailInfo.MessageID != null || mailInfo.Header == checkedInfo.Header))
 										{
 											mailInfo.FilterState = MailInfo.NOTIFYED_MAIL;
 											notifyedMailList.Add(mailInfo);
@@ -322,7 +322,7 @@ namespace com.ZensaRo.MailCheckIt
 							}
 
 							//同じメールであれば
-							if(mailInfo.MessageID == checkedInfo.MessageID)
+							if(mailInfo.MessageID == checkedInfo.MessageID && (mailInfo.MessageID != null || mailInfo.Header == checkedInfo.Header))
 							{
 								mailInfo.FilterState = MailInfo.NOTIFYED_MAIL;
 								notifyedMailList.Add(mailInfo);
@@ -440,6 +440,8 @@ namespace com.ZensaRo.MailCheckIt
 			}
 			catch(Exception) 
 			{
+				//a failed command leaves no timer to close the next one's socket
+				timeoutTimer.Enabled = false;
 				throw;
 			}
 			return(reply);
@@ -862,7 +864,8 @@ namespace com.ZensaRo.MailCheckIt
 			string compString = "";
 
 			// The filter value is upper-cased once here, so each header line below must be
-			// upper-cased too for the comparison to line up.
+			// upper-cased too for the comparison to line up. A pattern keeps its case and is
+			// matched ignoring case instead.
 			if(filter.IsEquation)
 				filterValue = filterValue.ToUpper();
 
@@ -875,7 +878,7 @@ namespace com.ZensaRo.MailCheckIt
 					{
 						if(filter.IsRegex)
 						{
-                            if(Regex.IsMatch(headerList[i].ToString(), filterValue))
+                            if(Regex.IsMatch(headerList[i].ToString(), filter.HeaderValue, filter.IsEquation ? RegexOptions.IgnoreCase : RegexOptions.None))
 								return true;
 						}
 						else
@@ -891,7 +894,7 @@ namespace com.ZensaRo.MailCheckIt
 					{
 						if(filter.IsRegex)
 						{
-                            if(Regex.IsMatch(headerList[i].ToString(), filterValue))
+                            if(Regex.IsMatch(headerList[i].ToString(), filter.HeaderValue, filter.IsEquation ? RegexOptions.IgnoreCase : RegexOptions.None))
 								return false;
 						}
 						else
@@ -983,8 +986,9 @@ namespace com.ZensaRo.MailCheckIt
 					if(account.IsDeleteLogHeaderOnly)
 					{
 						// Header-only logging cuts at the first blank line. A message with none
-						// gives end -1 and Substring throws.
+						// is all header, up to the terminating period.
 						int end = reply.IndexOf("\r\n\r\n", begin);		//ヘッダの終了位置を取得
+						if(end < 0) end = reply.LastIndexOf("\r\n.\r\n");
 						reply = reply.Substring(begin + "\r\n".Length, end - begin);
 					}
 					else
@@ -1094,7 +1098,8 @@ namespace com.ZensaRo.MailCheckIt
 		}
 		internal string Message
 		{
-			set{messageLabel.Text = value;}
+			// Painted at once, since the work it reports runs on the thread that paints the dialog.
+			set{messageLabel.Text = value; messageLabel.Refresh();}
 		}
 		/// Required designer variable.
 		private System.ComponentModel.Container components = null;

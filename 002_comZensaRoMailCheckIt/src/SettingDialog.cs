@@ -562,8 +562,8 @@ namespace com.ZensaRo.MailCheckIt {
         this.settingList["CheckAtLaunch"].ToString().Equals(bool.TrueString);
       this.popupCheckBox.Checked =
         this.settingList["PopupAtReceive"].ToString().Equals(bool.TrueString);
-      // Setting Checked here raises CheckedChanged, but the enabling of the seconds controls still
-      // depends on popupCheckBox, whose handler already ran above.
+      // Setting Checked here raises CheckedChanged, whose handler enables the seconds controls only
+      // while popupCheckBox, set above, is checked too.
       this.autoHideCheckBox.Checked =
         this.settingList["AutoHidePopup"].ToString().Equals(bool.TrueString);
       // The value must fall within 1 to 300, the range of the up-down control, or setting Value
@@ -778,7 +778,7 @@ namespace com.ZensaRo.MailCheckIt {
 
     private void autoHideCheckBox_CheckedChanged(object sender, System.EventArgs e)
     {
-      if(this.autoHideCheckBox.Checked){
+      if(this.autoHideCheckBox.Checked && this.popupCheckBox.Checked){
         this.autoHideNumericUpDown.Enabled = true;
         this.autoHideRangeLabel.Enabled = true;
         this.autoHideSecLabel.Enabled = true;

@@ -12,7 +12,7 @@ namespace com.ZensaRo.MailCheckIt
     class SoundPlayer
     {
         [DllImport("winmm.dll", EntryPoint="PlaySound")]
-        private static extern long PlaySound(String lpszName, long hModule, long dwFlags);
+        private static extern bool PlaySound(String lpszName, IntPtr hModule, int dwFlags);
 
         private String soundFile;
         private Thread soundThread = null;
@@ -21,7 +21,7 @@ namespace com.ZensaRo.MailCheckIt
 
         private void Play4SoundThread() {
             // Flags of zero make the call block until playback ends.
-            PlaySound(soundFile, 0, 0);
+            PlaySound(soundFile, IntPtr.Zero, 0);
             soundThread.Abort();
             soundThread = null;
         }
