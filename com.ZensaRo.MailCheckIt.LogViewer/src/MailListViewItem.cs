@@ -197,8 +197,7 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 								{
 									if(monthFullSt[i]==dateStAr[2+index])
 										{
-											int j_=i+1;
-											monthSt=j_.ToString();
+											monthSt=(i+1).ToString();
 											break;
 										}
 								}

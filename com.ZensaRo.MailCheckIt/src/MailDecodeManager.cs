@@ -62,7 +62,6 @@ namespace com.ZensaRo.MailCheckIt
 					// Any mode letter other than B, in either case, goes to Q decoding.
 					string modeSt = baseSt.Substring( qmark1Position + 1, 1 ).ToUpper( );
 
-					int spacePosition		= baseSt.IndexOf( " ", selectedIndexPosition );
 					string beforeSpaceSt	= "";
 					string contentsSt		= "";
 
@@ -860,7 +859,6 @@ namespace com.ZensaRo.MailCheckIt
  				// The bytes are read in the part's charset. CRLF and
  				// every "." are removed before decoding, and a newline is appended to the result.
  				Encoding thisEncoding = Encoding.GetEncoding( encName );
-				Decoder decoder = thisEncoding.GetDecoder();
 
 				string tmpSt = valueSt.Replace( "\r\n", "" );
 

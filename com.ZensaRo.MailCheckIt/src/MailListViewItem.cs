@@ -336,8 +336,8 @@ namespace com.ZensaRo.MailCheckIt {
 									if(!int.TryParse(allSa[5+offset].Replace("(", "").Replace(")", ""), out spanTime)) {
 										return ys + "/" + ms + "/" + ds + " " + allSa[4+offset];
 									}
-									int spanHH = (int)(spanTime / 100);
-									int spanMM = (int)(spanTime % 100);
+									int spanHH = spanTime / 100;
+									int spanMM = spanTime % 100;
 									resultSt = MailListViewItem.GetDateString(yy, mm, dd, hh, min, secondSt, spanHH, spanMM);
 								}
 								return resultSt;
@@ -385,11 +385,11 @@ namespace com.ZensaRo.MailCheckIt {
 					// Minutes can overflow by more than an hour when offsets differ in minutes, so
 					// whole hours are carried over, either way.
 					if(minute > 59) {
-						int span = (int)minute / 60;
+						int span = minute / 60;
 						hour = hour + span;
 						minute = minute - (span * 60);
 					} else if(minute < 0) {
-						int span = (int)(59 - minute) / 60;
+						int span = (59 - minute) / 60;
 						hour = hour - span;
 						minute = minute + (span * 60);
 					}
