@@ -130,7 +130,7 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			view = Open(log);
 			TestEnv.Click(view, "nextMenuItem");
 			Assert.AreEqual("選択しているメールを削除しますか？", TestEnv.AnswerBoxes(DialogResult.Yes, delegate { TestEnv.Click(view, "deleteMenuItem"); }));
-			TestEnv.Click(view, "saveAsMenuItem");
+			TestEnv.Click(view, "saveMenuItem");
 			string rest = "alice,有,report,ann@example.com|carol,　,格安,spam@example.com";
 			Assert.AreEqual(rest, Rows(view));
 			view.Dispose();
@@ -140,7 +140,7 @@ namespace com.ZensaRo.MailCheckIt.Tests
 
 			// 名前を付けて保存: the new file becomes the current one.
 			string copy = TestEnv.Dir + "LOGS/copy.log";
-			AnswerFileDialog(copy, delegate { TestEnv.Click(view, "saveMenuItem"); });
+			AnswerFileDialog(copy, delegate { TestEnv.Click(view, "saveAsMenuItem"); });
 			Assert.AreEqual(copy, Dialog(view).FileName);
 			Assert.AreEqual(File.ReadAllText(log), File.ReadAllText(copy));
 
@@ -195,7 +195,7 @@ namespace com.ZensaRo.MailCheckIt.Tests
 			StringAssert.EndsWith("\n\nbefore\n" + Dashes + "\n\nafter\n.\n\n", text);
 			// A deletion answered No leaves the list as it was to save.
 			TestEnv.AnswerBoxes(DialogResult.No, delegate { TestEnv.Click(view, "deleteMenuItem"); });
-			TestEnv.Click(view, "saveAsMenuItem");
+			TestEnv.Click(view, "saveMenuItem");
 			view.Dispose();
 			view = Open(log);
 			Assert.AreEqual(rows, Rows(view));

@@ -152,21 +152,21 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 				{
 					try
 						{
-							int index=0;
+							int offset=0;
 							// Without a comma in the first token there is no weekday, so every
 							// field index shifts down by one.
 							if(dateStAr[0].IndexOf(",")<0)
 								{
-									index=-1;
+									offset=-1;
 								}
 							int year=0;
 							int month=0;
 							int day=0;
 							string yearSt="";
 							string monthSt="";
-							string dataSt2="";
-							string dataSt3="";
-							year=int.Parse(dateStAr[3+index]);
+							string daySt="";
+							string timeSt="";
+							year=int.Parse(dateStAr[3+offset]);
 							// Two-digit years are widened. 71 through 99 become 1971 through 1999,
 							// and 0 through 70 become 2000 through 2070.
 							if(year<1900)
@@ -184,7 +184,7 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 								}
 							else
 								{
-									yearSt=dateStAr[3+index];
+									yearSt=dateStAr[3+offset];
 								}
 							// An empty name gives the invariant culture, so the month names
 							// compared are the English abbreviations "Jan" through "Dec". Any
@@ -195,7 +195,7 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 							string[] monthFullSt=dateTimeFormat.AbbreviatedMonthNames;
 							for(int i=0;i<monthFullSt.Length;i++)
 								{
-									if(monthFullSt[i]==dateStAr[2+index])
+									if(monthFullSt[i]==dateStAr[2+offset])
 										{
 											monthSt=(i+1).ToString();
 											break;
@@ -206,13 +206,13 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 								{
 									monthSt="0"+monthSt;
 								}
-							day=int.Parse(dateStAr[1+index]);
-							dataSt2=dateStAr[1+index];
-							if(dataSt2.Length<2)
+							day=int.Parse(dateStAr[1+offset]);
+							daySt=dateStAr[1+offset];
+							if(daySt.Length<2)
 								{
-									dataSt2="0"+dataSt2;
+									daySt="0"+daySt;
 								}
-							string[] timeAr=dateStAr[4+index].Split(new Char[] {':'});
+							string[] timeAr=dateStAr[4+offset].Split(new Char[] {':'});
 							// The whole string is upper-cased for the spelled-out zone names. The
 							// zone token itself is still matched case-sensitively.
 							dateSt=dateSt.ToUpper();
@@ -230,39 +230,39 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 											int minute=int.Parse(timeAr[1]);
 											// When there is no zone token, the time is shown as
 											// written, without any conversion.
-											if(dateStAr.Length>5+index)
+											if(dateStAr.Length>5+offset)
 												{
-													if(dateStAr[5+index].IndexOf("JST")>-1 || dateSt.IndexOf("JAPAN STANDARD TIME")>-1)
+													if(dateStAr[5+offset].IndexOf("JST")>-1 || dateSt.IndexOf("JAPAN STANDARD TIME")>-1)
 														{
 															result=GetDateString(year,month,day,hour,minute,secondSt,9,0);
 														}
-													else if(dateStAr[5+index].IndexOf("GMT")>-1 || dateStAr[5+index].IndexOf("UT")>-1 || dateStAr[5+index].IndexOf("UTC")>-1 || dateSt.IndexOf("GREENWICH MEAN TIME")>-1 || dateSt.IndexOf("COORDINATED UNIVERSAL TIME")>-1)
+													else if(dateStAr[5+offset].IndexOf("GMT")>-1 || dateStAr[5+offset].IndexOf("UT")>-1 || dateStAr[5+offset].IndexOf("UTC")>-1 || dateSt.IndexOf("GREENWICH MEAN TIME")>-1 || dateSt.IndexOf("COORDINATED UNIVERSAL TIME")>-1)
 														{
 															result=GetDateString(year,month,day,hour,minute,secondSt,0,0);
 														}
-													else if(dateStAr[5+index].IndexOf("EDT")>-1 || dateSt.IndexOf("EASTERN DAYLIGHT TIME")>-1)
+													else if(dateStAr[5+offset].IndexOf("EDT")>-1 || dateSt.IndexOf("EASTERN DAYLIGHT TIME")>-1)
 														{
 															result=GetDateString(year,month,day,hour,minute,secondSt,-4,0);
 														}
-													else if(dateStAr[5+index].IndexOf("EST")>-1 || dateStAr[5+index].IndexOf("CDT")>-1 || dateSt.IndexOf("EASTERN STANDARD TIME")>-1 || dateSt.IndexOf("CENTRAL DAYLIGHT TIME")>-1)
+													else if(dateStAr[5+offset].IndexOf("EST")>-1 || dateStAr[5+offset].IndexOf("CDT")>-1 || dateSt.IndexOf("EASTERN STANDARD TIME")>-1 || dateSt.IndexOf("CENTRAL DAYLIGHT TIME")>-1)
 														{
 															result=GetDateString(year,month,day,hour,minute,secondSt,-5,0);
 														}
-													else if(dateStAr[5+index].IndexOf("CST")>-1 || dateStAr[5+index].IndexOf("MDT")>-1 || dateSt.IndexOf("CENTRAL STANDARD TIME")>-1 || dateSt.IndexOf("MOUNTAIN DAYLIGHT TIME")>-1)
+													else if(dateStAr[5+offset].IndexOf("CST")>-1 || dateStAr[5+offset].IndexOf("MDT")>-1 || dateSt.IndexOf("CENTRAL STANDARD TIME")>-1 || dateSt.IndexOf("MOUNTAIN DAYLIGHT TIME")>-1)
 														{
 															result=GetDateString(year,month,day,hour,minute,secondSt,-6,0);
 														}
-													else if(dateStAr[5+index].IndexOf("MST")>-1 || dateStAr[5+index].IndexOf("PDT")>-1 || dateSt.IndexOf("MOUNTAIN STANDARD TIME")>-1 || dateSt.IndexOf("PACIFIC DAYLIGHT TIME")>-1)
+													else if(dateStAr[5+offset].IndexOf("MST")>-1 || dateStAr[5+offset].IndexOf("PDT")>-1 || dateSt.IndexOf("MOUNTAIN STANDARD TIME")>-1 || dateSt.IndexOf("PACIFIC DAYLIGHT TIME")>-1)
 														{
 															result=GetDateString(year,month,day,hour,minute,secondSt,-7,0);
 														}
-													else if(dateStAr[5+index].IndexOf("PST")>-1 || dateSt.IndexOf("PACIFIC STANDARD TIME")>-1)
+													else if(dateStAr[5+offset].IndexOf("PST")>-1 || dateSt.IndexOf("PACIFIC STANDARD TIME")>-1)
 														{
 															result=GetDateString(year,month,day,hour,minute,secondSt,-8,0);
 														}
-													else if(dateStAr[5+index].Length==1)
+													else if(dateStAr[5+offset].Length==1)
 														{
-															switch(dateStAr[5+index])
+															switch(dateStAr[5+offset])
 																{
 																case "A":
 																	result=GetDateString(year,month,day,hour,minute,secondSt,-1,0);
@@ -351,9 +351,9 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 															// sign. A zone name not known here leaves the time as
 															// written.
 															int number;
-															if(!int.TryParse(dateStAr[5+index].Replace("(","").Replace(")",""),out number))
+															if(!int.TryParse(dateStAr[5+offset].Replace("(","").Replace(")",""),out number))
 																{
-																	return yearSt+"/"+monthSt+"/"+dataSt2+" "+dateStAr[4+index];
+																	return yearSt+"/"+monthSt+"/"+daySt+" "+dateStAr[4+offset];
 																}
 															int spanh=number/100;
 															int spanm=number%100;
@@ -367,21 +367,21 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 												}
 											else
 												{
-													dataSt3=dateStAr[4+index];
+													timeSt=dateStAr[4+offset];
 												}
 										}
 									catch(Exception)
 										{
 											// If the hour or minute cannot be parsed, the date is
 											// still shown, with a placeholder time.
-											dataSt3="--:--:--";
+											timeSt="--:--:--";
 										}
 								}
 							else
 								{
-									dataSt3="--:--:--";
+									timeSt="--:--:--";
 								}
-							result=yearSt+"/"+monthSt+"/"+dataSt2+" "+dataSt3;
+							result=yearSt+"/"+monthSt+"/"+daySt+" "+timeSt;
 						}
 					catch(Exception)
 						{
@@ -403,7 +403,7 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 		{
 			string yearSt=year.ToString();
 			string monthSt=month.ToString();
-			string dayAr=day.ToString();
+			string daySt=day.ToString();
 			try
 				{
 					int dayOffset=0;
@@ -456,7 +456,7 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 							month=dd.Month;
 							monthSt=month.ToString();
 							day=dd.Day;
-							dayAr=day.ToString();
+							daySt=day.ToString();
 						}
 				}
 			catch(Exception)
@@ -467,16 +467,16 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 				{
 					monthSt="0"+monthSt;
 				}
-			if(dayAr.Length<2)
+			if(daySt.Length<2)
 				{
-					dayAr="0"+dayAr;
+					daySt="0"+daySt;
 				}
-			string timeStAr=hour>9?hour.ToString():"0"+hour.ToString();
-			timeStAr+=":"+(minute>9?minute.ToString():"0"+minute.ToString());
+			string timeSt=hour>9?hour.ToString():"0"+hour.ToString();
+			timeSt+=":"+(minute>9?minute.ToString():"0"+minute.ToString());
 			// The seconds text is taken from the header as it is, and is only padded to two
 			// characters.
-			timeStAr+=":"+(secondSt.Length<2?"0"+secondSt:secondSt);
-			string dateTimeSt=yearSt+"/"+monthSt+"/"+dayAr+" "+timeStAr;
+			timeSt+=":"+(secondSt.Length<2?"0"+secondSt:secondSt);
+			string dateTimeSt=yearSt+"/"+monthSt+"/"+daySt+" "+timeSt;
 			return dateTimeSt;
 		}
 

@@ -42,10 +42,10 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 		private System.Windows.Forms.MenuItem deleteMenuItem;
 		private System.Windows.Forms.MenuItem menuItem2;
 		private System.Windows.Forms.MenuItem selectAllMenuItem;
-		private System.Windows.Forms.MenuItem saveAsMenuItem;
+		private System.Windows.Forms.MenuItem saveMenuItem;
 		private System.Windows.Forms.MenuItem menuItem4;
 		private System.Windows.Forms.MenuItem menuItem6;
-		private System.Windows.Forms.MenuItem saveMenuItem;
+		private System.Windows.Forms.MenuItem saveAsMenuItem;
 		private System.Windows.Forms.SaveFileDialog saveFileDialog1;
 		private System.Windows.Forms.ToolBarButton saveToolBarButton;
 		private System.Windows.Forms.MenuItem mailSaveMenuItem;
@@ -152,8 +152,8 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 			this.fileMenuItem = new System.Windows.Forms.MenuItem();
 			this.openMenuItem = new System.Windows.Forms.MenuItem();
 			this.menuItem4 = new System.Windows.Forms.MenuItem();
-			this.saveAsMenuItem = new System.Windows.Forms.MenuItem();
 			this.saveMenuItem = new System.Windows.Forms.MenuItem();
+			this.saveAsMenuItem = new System.Windows.Forms.MenuItem();
 			this.mailSaveMenuItem = new System.Windows.Forms.MenuItem();
 			this.menuItem6 = new System.Windows.Forms.MenuItem();
 			this.logDeleteMenuItem = new System.Windows.Forms.MenuItem();
@@ -283,8 +283,8 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 			this.fileMenuItem.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																						 this.openMenuItem,
 																						 this.menuItem4,
-																						 this.saveAsMenuItem,
 																						 this.saveMenuItem,
+																						 this.saveAsMenuItem,
 																						 this.mailSaveMenuItem,
 																						 this.menuItem6,
 																						 this.logDeleteMenuItem,
@@ -305,20 +305,20 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 			this.menuItem4.Index = 1;
 			this.menuItem4.Text = "-";
 			// 
-			// saveAsMenuItem
-			// 
-			this.saveAsMenuItem.Enabled = false;
-			this.saveAsMenuItem.Index = 2;
-			this.saveAsMenuItem.Shortcut = System.Windows.Forms.Shortcut.CtrlS;
-			this.saveAsMenuItem.Text = "上書き保存(&S)";
-			this.saveAsMenuItem.Click += new System.EventHandler(this.saveAsMenuItem_Click);
-			// 
 			// saveMenuItem
 			// 
 			this.saveMenuItem.Enabled = false;
-			this.saveMenuItem.Index = 3;
-			this.saveMenuItem.Text = "名前を付けて保存(&A)";
+			this.saveMenuItem.Index = 2;
+			this.saveMenuItem.Shortcut = System.Windows.Forms.Shortcut.CtrlS;
+			this.saveMenuItem.Text = "上書き保存(&S)";
 			this.saveMenuItem.Click += new System.EventHandler(this.saveMenuItem_Click);
+			// 
+			// saveAsMenuItem
+			// 
+			this.saveAsMenuItem.Enabled = false;
+			this.saveAsMenuItem.Index = 3;
+			this.saveAsMenuItem.Text = "名前を付けて保存(&A)";
+			this.saveAsMenuItem.Click += new System.EventHandler(this.saveAsMenuItem_Click);
 			// 
 			// mailSaveMenuItem
 			// 
@@ -590,30 +590,30 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 		/// </summary>
 		private void DoMainResourceWrite()
 		{
-			IResourceWriter rd = null;
+			IResourceWriter rw = null;
 			try {
 				// ResourceWriter creates the file anew each time, so only the keys written below
 				// persist. The keys must match the case labels in DoMainResourceRead.
-				rd = new System.Resources.ResourceWriter(Application.StartupPath + Path.DirectorySeparatorChar + MAIN_RESOURCE_FILE);
-				rd.AddResource("width",			this.ClientSize.Width.ToString());
-				rd.AddResource("height",		this.ClientSize.Height.ToString());
-				rd.AddResource("accountColumn",	this.accountColumnHeader.Width.ToString());
-				rd.AddResource("attachColumn",	this.attachColumnHeader.Width.ToString());
-				rd.AddResource("subjectColumn",	this.subjectColumnHeader.Width.ToString());
-				rd.AddResource("fromColumn",	this.fromColumnHeader.Width.ToString());
-				rd.AddResource("dateColumn",	this.dateColumnHeader.Width.ToString());
-				rd.AddResource("sizeColumn",	this.sizeColumnHeader.Width.ToString());
-				rd.AddResource("listViewHeight",	this.listView1.Height.ToString());
+				rw = new System.Resources.ResourceWriter(Application.StartupPath + Path.DirectorySeparatorChar + MAIN_RESOURCE_FILE);
+				rw.AddResource("width",			this.ClientSize.Width.ToString());
+				rw.AddResource("height",		this.ClientSize.Height.ToString());
+				rw.AddResource("accountColumn",	this.accountColumnHeader.Width.ToString());
+				rw.AddResource("attachColumn",	this.attachColumnHeader.Width.ToString());
+				rw.AddResource("subjectColumn",	this.subjectColumnHeader.Width.ToString());
+				rw.AddResource("fromColumn",	this.fromColumnHeader.Width.ToString());
+				rw.AddResource("dateColumn",	this.dateColumnHeader.Width.ToString());
+				rw.AddResource("sizeColumn",	this.sizeColumnHeader.Width.ToString());
+				rw.AddResource("listViewHeight",	this.listView1.Height.ToString());
 				// Close here flushes the resources. The finally block calls Close again on the
 				// same writer, inside its own try.
-				rd.Close();
+				rw.Close();
 			} catch(Exception) {
 				throw;
 			} finally {
-				if(rd != null) {
+				if(rw != null) {
 					try{
-						rd.Close();
-						rd = null;
+						rw.Close();
+						rw = null;
 					}catch(Exception){}
 				}
 			}
@@ -807,8 +807,8 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 		/// </summary>
 		private void DoNoLogMenuSetting()
 		{
-			this.saveAsMenuItem.Enabled = false;
 			this.saveMenuItem.Enabled = false;
+			this.saveAsMenuItem.Enabled = false;
 			this.mailSaveMenuItem.Enabled = false;
 			this.logDeleteMenuItem.Enabled = false;
 			this.deleteMenuItem.Enabled = false;
@@ -829,8 +829,8 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 		/// </summary>
 		private void DoHasLogMenuSetting()
 		{
-			this.saveAsMenuItem.Enabled = true;
 			this.saveMenuItem.Enabled = true;
+			this.saveAsMenuItem.Enabled = true;
 			this.mailSaveMenuItem.Enabled = true;
 			this.logDeleteMenuItem.Enabled = true;
 			this.deleteMenuItem.Enabled = true;
@@ -883,14 +883,13 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 			int headerStart = 0;
 			int headerEnd = 0;
 			int oneMailEnd = 0;
-			int loop = 0;
 			for(;;) {
 				// Each search resumes at the previous mail's end. Parsing stops quietly at the
 				// first block that does not fit the format, and the mails already found are kept.
-				loop = baseSt.IndexOf(head, oneMailEnd);
-				if(loop <= -1) {break;}
-				headerStart = baseSt.IndexOf(heSL, loop);
-				headerEnd   = baseSt.IndexOf("\r\n", loop);
+				oneMailStart = baseSt.IndexOf(head, oneMailEnd);
+				if(oneMailStart <= -1) {break;}
+				headerStart = baseSt.IndexOf(heSL, oneMailStart);
+				headerEnd   = baseSt.IndexOf("\r\n", oneMailStart);
 				// The "-----" closing the split line must lie on the same line as "----- (".
 				// Otherwise the block is not a split line.
 				if(headerStart <= -1 || headerStart >= headerEnd) {
@@ -916,18 +915,18 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 				}
 
 				Mail mail = new Mail();
-				int accountEndPos = baseSt.IndexOf(")", loop);
+				int accountEndPos = baseSt.IndexOf(")", oneMailStart);
 				// Account is set only when ")" comes before the closing dashes. Otherwise it keeps
 				// the Mail default.
 				if(accountEndPos < headerStart) {
-					mail.Account = baseSt.Substring(loop + head.Length, accountEndPos - (loop + head.Length));
+					mail.Account = baseSt.Substring(oneMailStart + head.Length, accountEndPos - (oneMailStart + head.Length));
 				}
 				headerEnd = baseSt.IndexOf(headEnd, headerStart);
 				// A blank line inside the block separates header and body. With no blank line, the
 				// whole block is header and ContentText stays at its default. setMailText and
 				// DoSave treat that as a header-only entry.
 				if(headerEnd > -1 && headerEnd < oneMailEnd) {
-					mail.SplitText = baseSt.Substring(loop, headerStart + heSL.Length - loop);
+					mail.SplitText = baseSt.Substring(oneMailStart, headerStart + heSL.Length - oneMailStart);
 					mail.HeaderText = baseSt.Substring(headerStart + heSL.Length, headerEnd - (headerStart + heSL.Length));
 					mail.ContentText = baseSt.Substring(headerEnd + headEnd.Length, 
 						oneMailEnd - (headerEnd + headEnd.Length));
@@ -939,7 +938,7 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 					MailDecodeManager.DoContentsDecoding(mail.ContentText + "\r\n", mail.HeaderHash, ref hasAttachment, 0);
 					mail.Attachment = hasAttachment;
 				} else {
-					mail.SplitText = baseSt.Substring(loop, headerStart + heSL.Length - loop);
+					mail.SplitText = baseSt.Substring(oneMailStart, headerStart + heSL.Length - oneMailStart);
 					mail.HeaderText = baseSt.Substring(headerStart + heSL.Length, oneMailEnd - (headerStart + heSL.Length));
 					string dHeaderResult = MailDecodeManager.DoHeaderDecoding(mail.HeaderText + "\r\n");
 					mail.HeaderHash = MailDecodeManager.DoParseHeader(dHeaderResult);
@@ -1128,8 +1127,8 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 			richTextBox1.Text = "メールはありません";
 			this.Text = openFileDialog1.FileName + " (0通) - " + Application.ProductName;
 			this.DoNoLogMenuSetting();
-			this.saveAsMenuItem.Enabled = true;
 			this.saveMenuItem.Enabled = true;
+			this.saveAsMenuItem.Enabled = true;
 			this.saveToolBarButton.Enabled = true;
 			this.logDeleteMenuItem.Enabled = true;
 			this.deleteToolBarButton.Enabled = true;
@@ -1146,7 +1145,7 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 			if(e.Button == this.openToolBarButton) {
 				this.openMenuItem_Click(sender, e);
 			} else if(e.Button == this.saveToolBarButton) {
-				this.saveAsMenuItem_Click(sender, e);
+				this.saveMenuItem_Click(sender, e);
 			} else if(e.Button == this.deleteToolBarButton) {
 				this.logDeleteMenuItem_Click(sender, e);
 			} else if(e.Button == this.delMailToolBarButton) {
@@ -1214,7 +1213,7 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void saveAsMenuItem_Click(object sender, System.EventArgs e)
+		private void saveMenuItem_Click(object sender, System.EventArgs e)
 		{
 			// The overwrite target is the currently opened path.
 			DoSave(this.openFileDialog1.FileName);
@@ -1226,7 +1225,7 @@ namespace com.ZensaRo.MailCheckIt.LogViewer
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void saveMenuItem_Click(object sender, System.EventArgs e)
+		private void saveAsMenuItem_Click(object sender, System.EventArgs e)
 		{
 			this.saveFileDialog1.FileName = this.openFileDialog1.FileName;
 			if(this.saveFileDialog1.ShowDialog(this) == System.Windows.Forms.DialogResult.OK) {
