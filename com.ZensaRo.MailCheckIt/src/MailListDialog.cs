@@ -69,10 +69,10 @@ namespace com.ZensaRo.MailCheckIt
 		protected override void Dispose(bool disposing )
 		{
 			try {
-				// While connected, running the list thread takes the disconnect branch of
+				// While connected, running the list work takes the disconnect branch of
 				// GetMailList, which quits and closes the session. Exceptions are swallowed so
 				// that the rest of disposal still runs.
-				if (isConnected)DoLaunchThread4MailList();
+				if (isConnected)DoLaunch4MailList();
 			} catch (Exception) {
 			}
 			pop3Manager = null;
@@ -646,14 +646,14 @@ namespace com.ZensaRo.MailCheckIt
 		/// </summary>
 		private void connectButton_Click(object sender, System.EventArgs e)
 		{
-			DoLaunchThread4MailList();
+			DoLaunch4MailList();
 		}
 
 
 		/// <summary>
 		/// 処理中ウィンドウを表示してメール一覧処理を開始する
 		/// </summary>
-		private void DoLaunchThread4MailList(){
+		private void DoLaunch4MailList(){
 			// GetMailList runs from the dialog's message loop, on this thread, as DoDelete does.
 			this.BeginInvoke(new MethodInvoker(GetMailList));
 			//プロセスィンドウ表示

@@ -491,10 +491,10 @@ namespace com.ZensaRo.MailCheckIt
 			notifyIcon.Text = "メールチェック中...";
 
 			POP3Manager pop3Manager = new POP3Manager();
-			int n1 = 0;
-			int n2 = 0;
-			int n3 = 0;
-			int n4 = 0;
+			int notifyCount = 0;
+			int notNotifyCount = 0;
+			int deleteCount = 0;
+			int keepCount = 0;
 			bool isError = false;
 			String errorMessage = "";
 			bool allFiltered = true;
@@ -565,13 +565,14 @@ namespace com.ZensaRo.MailCheckIt
 								int nnlist = notNotifyMailInfoList.Count;
 								int ndlist = deleteMailInfoList.Count;
 								int nklist = keepMailInfoList.Count;
-								// Kept mails count as notified in n1 and are also tallied in n4.
-								// That lets the auto-popup test below subtract them. For example,
-								// 3 notify and 2 keep give n1 = 5 and n4 = 2, so n1 - n4 = 3.
-								n1 += nlist + nklist;
-								n2 += nnlist;
-								n3 += ndlist;
-								n4 += nklist;
+								// Kept mails count as notified in notifyCount and are also tallied
+								// in keepCount. That lets the auto-popup test below subtract them.
+								// For example, 3 notify and 2 keep give notifyCount = 5 and
+								// keepCount = 2, so notifyCount - keepCount = 3.
+								notifyCount += nlist + nklist;
+								notNotifyCount += nnlist;
+								deleteCount += ndlist;
+								keepCount += nklist;
 								if (deleteMailInfoList.Count > 0)
 								{
 									notifyDialog.mainMessageLabel.Text = notifyIcon.Text;
@@ -653,10 +654,10 @@ namespace com.ZensaRo.MailCheckIt
 				DateTime dati = DateTime.Now;
 				// NotifyIcon.Text throws if it exceeds the tray tooltip length limit. That would
 				// be caught by the outer handler.
-				notifyIcon.Text = "通知 "+n1+"/非通知 "+n2+"/削除 "+n3+" \""+dati.ToString("HH:mm:ss")+"\"";
-				if ((n1+n2+n3) > 0)
+				notifyIcon.Text = "通知 "+notifyCount+"/非通知 "+notNotifyCount+"/削除 "+deleteCount+" \""+dati.ToString("HH:mm:ss")+"\"";
+				if ((notifyCount+notNotifyCount+deleteCount) > 0)
 				{
-					if (n1 > 0)
+					if (notifyCount > 0)
 					{
 						notifyDialog.mainMessageLabel.Text = "新着通知メールがあります ("+dati.ToString("HH:mm:ss")+")";
 					}
@@ -666,13 +667,13 @@ namespace com.ZensaRo.MailCheckIt
 					}
 					notifyDialog.notifyLabel.Visible = true;
 					notifyDialog.notifyCountLabel.Visible = true;
-					notifyDialog.notifyCountLabel.Text = n1+"通";
+					notifyDialog.notifyCountLabel.Text = notifyCount+"通";
 					notifyDialog.notNotifyLabel.Visible = true;
 					notifyDialog.notNotifyCountLabel.Visible = true;
-					notifyDialog.notNotifyCountLabel.Text = n2+"通";
+					notifyDialog.notNotifyCountLabel.Text = notNotifyCount+"通";
 					notifyDialog.deleteLabel.Visible = true;
 					notifyDialog.deleteCountLabel.Visible = true;
-					notifyDialog.deleteCountLabel.Text = n3+"通";
+					notifyDialog.deleteCountLabel.Text = deleteCount+"通";
 					if (isError)
 					{
 						notifyIcon.Icon = errorIcon;
@@ -744,7 +745,7 @@ namespace com.ZensaRo.MailCheckIt
 			{
 				// An automatic check pops up only when there are notify-class mails beyond the
 				// kept ones. Otherwise only the menu is re-enabled.
-				if (n1-n4 > 0)
+				if (notifyCount-keepCount > 0)
 				{
 					// This throws if "PopupAtReceive" is missing from settingList, unlike the keys
 					// above, which are null-checked.
