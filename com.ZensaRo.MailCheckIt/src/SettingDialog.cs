@@ -50,7 +50,7 @@ namespace com.ZensaRo.MailCheckIt {
     private System.Windows.Forms.CheckBox errorDialogCheckBox;
 
     /// <summary>
-    /// OK ƒ{ƒ^ƒ“ ‚ª‰Ÿ‚³‚ê‚½‚©‚Ç‚¤‚©‚ðŽæ“¾‚µ‚Ü‚·B
+    /// OK ボタン が押されたかどうかを取得します。
     /// </summary>
     internal bool IsOKButtonClicked
     {
@@ -58,7 +58,7 @@ namespace com.ZensaRo.MailCheckIt {
     }
 
     /// <summary>
-    /// “à•”‚ÅŽg—p‚·‚éÝ’è‚ðŽæ“¾‚Ü‚½‚Í“Ç‚Ýž‚Ý‚Ü‚·B
+    /// 内部で使用する設定を取得または読み込みます。
     /// </summary>
     internal Hashtable SettingList
     {
@@ -72,7 +72,7 @@ namespace com.ZensaRo.MailCheckIt {
     }
 
     /// <summary>
-    /// “à•”‚ÅŽg—p‚·‚é AccountList ‚ðŽæ“¾‚Ü‚½‚Í“Ç‚Ýž‚Ý‚Ü‚·B
+    /// 内部で使用する AccountList を取得または読み込みます。
     /// </summary>
     internal ArrayList AccountList
     {
@@ -85,7 +85,7 @@ namespace com.ZensaRo.MailCheckIt {
     }
 
     /// <summary>
-    /// “à•”‚ÅŽg—p‚·‚é MailFilterManagerList ‚ðŽæ“¾‚Ü‚½‚Í“Ç‚Ýž‚Ý‚Ü‚·B
+    /// 内部で使用する MailFilterManagerList を取得または読み込みます。
     /// </summary>
     internal ArrayList MailFilterManagerList
     {
@@ -94,7 +94,7 @@ namespace com.ZensaRo.MailCheckIt {
     }
 
     /// <summary>
-    /// SettingDialog ‚ÌV‚µ‚¢ƒCƒ“ƒXƒ^ƒ“ƒX‚ð‰Šú‰»‚µ‚Ü‚·B
+    /// SettingDialog の新しいインスタンスを初期化します。
     /// </summary>
     internal SettingDialog()
     {
@@ -102,7 +102,7 @@ namespace com.ZensaRo.MailCheckIt {
     }
 
     /// <summary>
-    /// Žg—p‚µ‚Ä‚¢‚éƒŠƒ\[ƒX‚ð‚·‚×‚ăNƒŠ[ƒ“ƒAƒbƒv‚µ‚Ü‚·B
+    /// 使用しているリソースをすべてクリーンアップします。
     /// </summary>
     protected override void Dispose( bool disposing )
     {
@@ -116,9 +116,9 @@ namespace com.ZensaRo.MailCheckIt {
       base.Dispose( disposing );
     }
 
-		#region Windows ƒtƒH[ƒ€ ƒRƒ“ƒ|[ƒlƒ“ƒg ƒWƒFƒlƒŒ[ƒ^ ‚Ì¶¬‚µ‚½ƒR[ƒh 
+		#region Windows フォーム コンポーネント ジェネレータ の生成したコード 
     /// <summary>
-		/// ƒfƒUƒCƒi ƒT|ƒ|ƒ|ƒg‚É•K—v‚Èƒ\ƒbƒh|‚±‚Ìƒ\ƒbƒh‚Ì“à—e‚ðƒR[ƒh ƒGƒfƒBƒ^‚ÅŒÄ‚яo‚µ‚Ä•ÏX‚ðŽs‚È‚í‚È‚¢‚Å‚­‚¾‚³‚¢B
+		/// デザイナ サポートに必要なメソッドです。このメソッドの内容をコード エディタで変更しないでください。
 		/// </summary>
 		private void InitializeComponent()
 		{
@@ -799,7 +799,7 @@ namespace com.ZensaRo.MailCheckIt {
 
     private void accountUpButton_Click(object sender, System.EventArgs e)
     {
-      // e—ñ‚ðŒ»Ý‚ÌˆÊ’u‚É‰º‚µ‚ÄŽæ“¾
+      // 親列を現在の位置に下して取得
       int wIndex =
         this.accountCheckedListBox.SelectedIndices[0];
       string wString =
@@ -811,13 +811,13 @@ namespace com.ZensaRo.MailCheckIt {
       bool wAboveChecked =
         this.accountCheckedListBox.GetItemChecked(wIndex - 1);
 
-      // ArrayList‚¨‚æ‚Ñ”jŠü–hŽ~—p‚ÌArrayList‚ÌAccount‚Ì“ü‚êŠ·‚¦
+      // ArrayListおよび破棄防止用のArrayListのAccountの入れ換え
       accountList.Reverse(wIndex - 1, 2);
       // mailFilterManagerList is indexed the same way as accountList and the list rows, so it must
       // be swapped along with them.
       mailFilterManagerList.Reverse(wIndex - 1, 2);
 
-      // ê‡ˆÊ’u“ü‚êŠ·‚¦
+      // 場合位置入れ換え
       this.accountCheckedListBox.Items[wIndex] = wAboveString;
       // SetItemChecked raises ItemCheck, which writes IsUse into accountList by index; the lists
       // were already reversed above, so each flag lands on the account that now sits at that row
@@ -830,7 +830,7 @@ namespace com.ZensaRo.MailCheckIt {
 
     private void accountDownButton_Click(object sender, System.EventArgs e)
     {
-      // e—ñ‚ðŒ»Ý‚ÌˆÊ’u‚©‚ç‚Ìæ“¾
+      // 親列を現在の位置からの取得
       int index =
         this.accountCheckedListBox.SelectedIndices[0];
       string wString =
@@ -842,13 +842,13 @@ namespace com.ZensaRo.MailCheckIt {
       bool wUnderChecked =
         this.accountCheckedListBox.GetItemChecked(index + 1);
 
-      // ArrayList‚¨‚æ‚Ñ”jŠü–hŽ~—p‚ÌArrayList‚ÌAccount‚Ì“ü‚êŠ·‚¦
+      // ArrayListおよび破棄防止用のArrayListのAccountの入れ換え
       accountList.Reverse(index, 2);
       // mailFilterManagerList is indexed the same way as accountList and the list rows, so it must
       // be swapped along with them.
       mailFilterManagerList.Reverse(index, 2);
 
-      // ê‡ˆÊ’u“ü‚êŠ·‚¦
+      // 場合位置入れ換え
       this.accountCheckedListBox.Items[index] = wUnderString;
       // SetItemChecked raises ItemCheck, which writes IsUse into accountList by index; the lists
       // were already reversed above, so each flag follows its account to the new row.
